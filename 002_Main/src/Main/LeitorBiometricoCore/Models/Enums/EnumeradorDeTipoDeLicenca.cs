@@ -1,0 +1,8 @@
+namespace LeitorBiometricoCore.Models.Enums
+{
+    public enum EnumeradorDeTipoDeLicenca
+    {
+        Ixrerix,
+        Flow,
+    }
+}

@@ -1,0 +1,69 @@
+using GALROTEC.Framework.Configuracao;
+using LeitorBiometricoCore.Models;
+using LeitorBiometricoCore.Models.Enums;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using System;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace LeitorBiometricoCore
+{
+    static class Program
+    {
+        private static Mutex mutex = new Mutex(false, "LeitorBiometrico");
+
+        [STAThread]
+        static void Main()
+        {
+            try
+            {
+                if (mutex.WaitOne(timeout: TimeSpan.FromMilliseconds(3000), exitContext: false))
+                {
+                    Application.EnableVisualStyles();
+                    Application.SetCompatibleTextRenderingDefault(false);
+                    Application.Run(new Form1());
+                }
+                else
+                {
+                    Environment.Exit(0);
+                }
+            }
+            finally { mutex.ReleaseMutex(); }
+        }
+
+        static void RegistrarURLProtocolo(string nomeDoProtocolo, string caminhoBase)
+        {
+            try
+            {
+                RegistryKey key = Registry.ClassesRoot.OpenSubKey(nomeDoProtocolo);
+
+                if (key == null)
+                {
+                    key = Registry.ClassesRoot.CreateSubKey(nomeDoProtocolo);
+                    key.SetValue(string.Empty, "URL: " + nomeDoProtocolo + " Protocolo");
+                    key.SetValue("URL Protocolo", string.Empty);
+
+                    key = key.CreateSubKey(@"shell\open\command");
+
+                    key.SetValue(string.Empty, caminhoBase + " %1");
+                }
+                else
+                {
+                    RegistryKey subKey = key.OpenSubKey(@"shell\open\command", true);
+                    if (subKey.GetValue("").ToString() != caminhoBase + " %1")
+                    {
+                        subKey.DeleteValue("");
+                        subKey.SetValue(string.Empty, caminhoBase + " %1");
+                    }
+                }
+
+                key.Close();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Exception: " + ex.Message);
+            }
+        }
+    }
+}
