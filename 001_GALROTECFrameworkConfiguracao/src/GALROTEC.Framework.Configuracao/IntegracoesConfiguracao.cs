@@ -3,7 +3,7 @@ namespace GALROTEC.Framework.Configuracao
     public static class Integracoes
     {
         public static string URLLinkAPI { get; set; }
-        public static string URLAPIExternaIxrerixPortalCliente { get; set; }
+        public static string URLAPIExternaMaduPortalCliente { get; set; }
         public static string AzureStorageConexao { get; set; }
         public static bool AzureStorageUsarSufixoDaMaquina { get; set; }
         public static bool AzureStorageAtivo { get; set; }
@@ -30,8 +30,8 @@ namespace GALROTEC.Framework.Configuracao
         public static string OpenAIKey { get; set; }
         public static string StimulsoftKey { get; set; }
         
-        public static string PortalIxrerixCriptografiaVector { get; set; }
-        public static string PortalIxrerixCriptografiaPassPhrase { get; set; }
+        public static string PortalMaduCriptografiaVector { get; set; }
+        public static string PortalMaduCriptografiaPassPhrase { get; set; }
         
     }
 }

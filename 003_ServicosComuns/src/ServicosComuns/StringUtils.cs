@@ -9,6 +9,9 @@ namespace ServicosComuns;
 public static class StringUtils
 {
 	public static Random NumeroRandomico = new Random();
+#if NET
+	static StringUtils() => Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+#endif
 	public static string? ToFormatCPF(this string value)
 	{
 		if (!string.IsNullOrEmpty(value))

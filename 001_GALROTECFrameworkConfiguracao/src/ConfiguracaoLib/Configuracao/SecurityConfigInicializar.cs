@@ -49,6 +49,8 @@ namespace GALROTEC.Framework.Configuracao
 
             EmailSettings.SMTP2GO_API = EmailSettingsSection.GetSection("SMTP2GOAPI").Value != null ? new ServicoDeCriptografia().DescriptografarCriptografiaSimples(EmailSettingsSection.GetSection("SMTP2GOAPI").Value) : string.Empty;            
             EmailSettings.SMTP2GO_APIPath = EmailSettingsSection.GetSection("SMTP2GOAPIPath").Value;
+            SMTP2GOAPI.api_key = EmailSettingsSection.GetSection("SMTP2GOAPI").Value;
+            SMTP2GOAPI.api_path = EmailSettings.SMTP2GO_APIPath;
             EmailSettings.SenderName = EmailSettingsSection.GetSection("SenderName").Value;
             EmailSettings.Sender = EmailSettingsSection.GetSection("Sender").Value;
             EmailSettings.EmailParaLogJS = EmailSettingsSection.GetSection("EmailParaLogJS").Exists() ? EmailSettingsSection.GetSection("EmailParaLogJS").Value : "";

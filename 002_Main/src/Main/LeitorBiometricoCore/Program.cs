@@ -16,6 +16,8 @@ namespace LeitorBiometricoCore
         [STAThread]
         static void Main()
         {
+            RegistrarURLProtocolo("metadados", Application.ExecutablePath);
+
             try
             {
                 if (mutex.WaitOne(timeout: TimeSpan.FromMilliseconds(3000), exitContext: false))

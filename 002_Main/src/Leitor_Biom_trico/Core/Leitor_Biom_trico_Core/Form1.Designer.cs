@@ -70,6 +70,7 @@ namespace LeitorBiometricoCore
             this.notifyIcon1.ContextMenuStrip = this.contextMenuStrip1;
             this.notifyIcon1.Icon = ((System.Drawing.Icon)(resources.GetObject("notifyIcon1.Icon")));
             this.notifyIcon1.Text = "notifyIcon1";
+            this.notifyIcon1.Visible = true;
             // 
             // contextMenuStrip1
             // 
@@ -81,6 +82,7 @@ namespace LeitorBiometricoCore
             this.contextMenuStrip1.Name = "contextMenuStrip1";
             this.contextMenuStrip1.Size = new System.Drawing.Size(209, 76);
             this.contextMenuStrip1.DoubleClick += new System.EventHandler(this.notifyIcon1_DoubleClick);
+            this.contextMenuStrip1.ItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.contextMenuStrip1_ItemClicked);
             // 
             // toolStripConectado
             // 

@@ -46,9 +46,9 @@ namespace LeitorBiometricoCore
             if (Parametros?.Token != null)
             {
                 AdicionarLogDeRequestNoArquivo(CriadorDeURLs.URLAtualizarStatus(), JsonConvert.SerializeObject(new { Ativo = ativo }));
-                RealizarChamadaParaAPI<APICadastrarResponse>(
+                Task.Run(() => RealizarChamadaParaAPI<APICadastrarResponse>(
                    CriadorDeURLs.URLAtualizarStatus(),
-                   JsonConvert.SerializeObject(new { Ativo = ativo })).Wait();
+                   JsonConvert.SerializeObject(new { Ativo = ativo }))).Wait();
             }
         }
 
@@ -78,7 +78,7 @@ namespace LeitorBiometricoCore
                 AtualizarStatus(true);
 
                 // Inicia o leitor biométrico
-                IniciarLeitor();
+                BeginInvoke((Action)IniciarLeitor);
             }).Wait(TimeSpan.FromSeconds((double)Parametros.SegundosTimeout))) 
             {
                 MessageBox.Show("Não foi possível estabelecer a conexão com o sistema. Por favor tente novamente.", "Leitor Biométrico Metadados", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -95,7 +95,7 @@ namespace LeitorBiometricoCore
                 var parametros = Environment.GetCommandLineArgs()[1].ToString().Replace("metadados://", "");
 
                 //Caso termine com / remove
-                parametros = parametros.EndsWith("/") ? SubistituiUltimaOcorrencia(parametros, "/", "") : parametros;
+                parametros = parametros.EndsWith("/") ? parametros.SubistituiUltimaOcorrencia("/", "") : parametros;
 
                 // Cria os parâmetros a partir das informações recebidas
                 Parametros = new Parametros().Criar(parametros);
@@ -587,11 +587,11 @@ namespace LeitorBiometricoCore
         {
             switch (e.ClickedItem.Name)
             {
-                case "toolStripConfig":
+                case "toolStripMenuConfig":
                     new Configuracoes().Show();
                     break;
 
-                case "toolStripFechar":
+                case "toolStripMenuFechar":
                     Environment.Exit(1);
                     break;
 

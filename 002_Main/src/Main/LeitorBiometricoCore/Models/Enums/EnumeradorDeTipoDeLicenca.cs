@@ -2,7 +2,7 @@ namespace LeitorBiometricoCore.Models.Enums
 {
     public enum EnumeradorDeTipoDeLicenca
     {
-        Ixrerix,
+        Madu,
         Flow,
     }
 }

@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace LeitorBiometricoCore
+{
+    public partial class Configuracoes : Form
+    {
+        public Configuracoes()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+#!/usr/bin/env bash
+# Inicia, se ainda não estiverem no ar, os substitutos de stubs/ e a tela virtual (Xvfb) onde não há tela.
+# Use com "source stubs/iniciar.sh": exporta DISPLAY para os comandos seguintes.
+raiz="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
+
+bash "$raiz/stubs/certificados.sh"
+
+if [ -z "${DISPLAY:-}" ]; then
+  export DISPLAY=:99
+  if ! xdpyinfo -display "$DISPLAY" >/dev/null 2>&1; then
+    (Xvfb "$DISPLAY" -screen 0 1024x768x24 >/dev/null 2>&1 &)
+  fi
+fi
+
+if ! curl -s -o /dev/null https://localhost:5443/estado; then
+  [ -f "$raiz/stubs/Servidores/bin/Debug/net10.0/Servidores.dll" ] || dotnet build "$raiz/stubs/Servidores" -v q -nologo >/dev/null
+  nohup dotnet "$raiz/stubs/Servidores/bin/Debug/net10.0/Servidores.dll" >/tmp/servidores-backend.log 2>&1 &
+fi
+
+for _ in $(seq 1 60); do
+  curl -s -o /dev/null https://localhost:5443/estado && xdpyinfo -display "$DISPLAY" >/dev/null 2>&1 && break
+  sleep 0.5
+done
