@@ -157,11 +157,11 @@ public static class StringUtils
 		var tamanhoAntes = numero.Length;
 		tamanhoAntes = ((n + 1) / Math.Pow(10, tamanhoAntes)) == 1 ? tamanhoAntes + 1 : tamanhoAntes;
 
-		var size = sequencia.Length - tamanhoAntes;
+		var size = sequencia.Length + tamanhoAntes - maxLength;
 
-		if (sequencia.Length > 0 && size > 0 && valor.Length >= maxLength)
+		if (sequencia.Length > 0 && size > 0)
 		{
-			sequencia = sequencia.Remove(sequencia.Length - tamanhoAntes, tamanhoAntes);
+			sequencia = sequencia.Remove(Math.Max(0, sequencia.Length - size));
 		}
 
 		return sequencia + (n + 1).ToString("D" + tamanhoAntes);

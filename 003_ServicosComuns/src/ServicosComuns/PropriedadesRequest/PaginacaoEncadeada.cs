@@ -104,7 +104,7 @@ public static class PaginacaoInternaQueryExtension
             else
             {
                 var lambdaParam = Expression.Parameter(type.GetGenericArguments()[0], "nested");
-                if (paginacao.Filhos == null)
+                if (paginacao.Filhos.Count == 0)
                 {
                     var expressaoPaginacao = PaginarPropriedade(Expression.Property(parameter, property), paginacao);
 
