@@ -14,6 +14,8 @@ builder.WebHost.ConfigureKestrel(kestrel =>
     kestrel.ListenLocalhost(configuracao.GetValue<int>("SistemaMetadados:Porta"), o => o.UseHttps(certificado));
 });
 
+builder.Services.AddHostedService<ServidorSqlServer>();
+
 var app = builder.Build();
 SistemaMetadados.Mapear(app, configuracao["SistemaMetadados:NomeDaAplicacao"]);
 app.Run();
