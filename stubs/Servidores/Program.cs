@@ -9,13 +9,22 @@ var certificado = X509Certificate2.CreateFromPemFile(
     Path.Combine(pastaDoProjeto, configuracao["Certificado:Arquivo"]),
     Path.Combine(pastaDoProjeto, configuracao["Certificado:Chave"]));
 
+int portaDoSistema = configuracao.GetValue<int>("SistemaMetadados:Porta");
+int portaDoKeyVault = configuracao.GetValue<int>("AzureKeyVault:Porta");
+int portaDoServiceBus = configuracao.GetValue<int>("AzureServiceBus:Porta");
+
 builder.WebHost.ConfigureKestrel(kestrel =>
 {
-    kestrel.ListenLocalhost(configuracao.GetValue<int>("SistemaMetadados:Porta"), o => o.UseHttps(certificado));
+    kestrel.ListenLocalhost(portaDoSistema, o => o.UseHttps(certificado));
+    kestrel.ListenLocalhost(portaDoKeyVault, o => o.UseHttps(certificado));
+    kestrel.ListenLocalhost(portaDoServiceBus);
 });
-
 builder.Services.AddHostedService<ServidorSqlServer>();
 
 var app = builder.Build();
-SistemaMetadados.Mapear(app, configuracao["SistemaMetadados:NomeDaAplicacao"]);
+SistemaMetadados.Mapear(app.MapGroup("").RequireHost($"*:{portaDoSistema}"), configuracao["SistemaMetadados:NomeDaAplicacao"]);
+var cofre = app.MapGroup("").RequireHost($"*:{portaDoKeyVault}");
+EntraId.Mapear(cofre, configuracao);
+AzureKeyVault.Mapear(cofre, configuracao);
+AzureServiceBus.Mapear(app.MapGroup("").RequireHost($"*:{portaDoServiceBus}"), configuracao);
 app.Run();

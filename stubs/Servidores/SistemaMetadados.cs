@@ -24,7 +24,7 @@ namespace Servidores
             public List<string> Requisicoes { get; } = new List<string>();
         }
 
-        public static void Mapear(WebApplication app, string nomeDaAplicacao)
+        public static void Mapear(IEndpointRouteBuilder app, string nomeDaAplicacao)
         {
             // Emite o link de abertura do leitor, como o sistema web: JSON dos Parametros criptografado.
             app.MapGet("/link", (HttpRequest request) =>
