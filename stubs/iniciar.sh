@@ -12,12 +12,17 @@ if [ -z "${DISPLAY:-}" ]; then
   fi
 fi
 
+# Servidor SMTP real (aiosmtpd do Debian) que guarda as mensagens em /tmp/backend-maildir; recusa mensagens acima de 1 MB.
+if ! (exec 3<>/dev/tcp/127.0.0.1/2525) 2>/dev/null; then
+  nohup /usr/bin/python3 -m aiosmtpd -n -s 1000000 -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox /tmp/backend-maildir >/tmp/aiosmtpd-backend.log 2>&1 &
+fi
+
 if ! curl -s -o /dev/null https://localhost:5443/estado; then
   [ -f "$raiz/stubs/Servidores/bin/Debug/net10.0/Servidores.dll" ] || dotnet build "$raiz/stubs/Servidores" -v q -nologo >/dev/null
   nohup dotnet "$raiz/stubs/Servidores/bin/Debug/net10.0/Servidores.dll" >/tmp/servidores-backend.log 2>&1 &
 fi
 
 for _ in $(seq 1 60); do
-  curl -s -o /dev/null https://localhost:5443/estado && xdpyinfo -display "$DISPLAY" >/dev/null 2>&1 && break
+  curl -s -o /dev/null https://localhost:5443/estado && (exec 3<>/dev/tcp/127.0.0.1/2525) 2>/dev/null && xdpyinfo -display "$DISPLAY" >/dev/null 2>&1 && break
   sleep 0.5
 done

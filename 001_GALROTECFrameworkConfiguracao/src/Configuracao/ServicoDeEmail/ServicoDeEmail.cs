@@ -173,6 +173,7 @@ namespace GALROTEC.Framework.Configuracao
                     smtpClient = new SmtpClient();
                 }
 
+                mail.From = new MailAddress(EmailSettings.Sender, EmailSettings.SenderName);
                 mail.To.Add(destino);
 
                 mail.Subject = assunto;
@@ -214,6 +215,7 @@ namespace GALROTEC.Framework.Configuracao
                         mail.Attachments.Add(item);
                     }
                 }
+                mail.From = new MailAddress(EmailSettings.Sender, EmailSettings.SenderName);
                 mail.To.Add(destino);
 
                 mail.Subject = assunto;
