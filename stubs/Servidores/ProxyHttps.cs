@@ -6,32 +6,19 @@ using System.Text;
 
 namespace Servidores
 {
-    public class ProxyHttps : BackgroundService
+    public class ProxyHttps : ServidorTcp
     {
-        private readonly int _porta;
         private readonly int _portaDoSendGrid;
+
+        protected override int Porta { get; }
 
         public ProxyHttps(IConfiguration configuracao)
         {
-            _porta = configuracao.GetValue<int>("ProxyHttps:Porta");
+            Porta = configuracao.GetValue<int>("ProxyHttps:Porta");
             _portaDoSendGrid = configuracao.GetValue<int>("SendGrid:Porta");
         }
 
-        protected override async Task ExecuteAsync(CancellationToken cancelamento)
-        {
-            var ouvinte = new TcpListener(IPAddress.Loopback, _porta);
-            ouvinte.Start();
-            cancelamento.Register(ouvinte.Stop);
-
-            while (!cancelamento.IsCancellationRequested)
-            {
-                TcpClient cliente;
-                try { cliente = await ouvinte.AcceptTcpClientAsync(cancelamento); } catch (Exception) { return; }
-                _ = Task.Run(() => Atender(cliente));
-            }
-        }
-
-        private async Task Atender(TcpClient cliente)
+        protected override async Task Atender(TcpClient cliente)
         {
             using (cliente)
             {

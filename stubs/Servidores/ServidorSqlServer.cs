@@ -1,13 +1,12 @@
 // Substituto (stand-in) do SQL Server: só o login TDS. Responde ao PRELOGIN sem criptografia, lê usuário,
 // senha e banco do LOGIN7 e aceita (LOGINACK + DONE) quando conferem com as contas das configurações;
 // senão responde o erro 18456 (login falhou) ou 4060 (não abre o banco). Nada depois do login é atendido.
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 
 namespace Servidores
 {
-    public class ServidorSqlServer : BackgroundService
+    public class ServidorSqlServer : ServidorTcp
     {
         public class Conta
         {
@@ -16,30 +15,17 @@ namespace Servidores
             public List<string> BancosDeDados { get; set; } = new List<string>();
         }
 
-        private readonly int _porta;
         private readonly List<Conta> _contas;
+
+        protected override int Porta { get; }
 
         public ServidorSqlServer(IConfiguration configuracao)
         {
-            _porta = configuracao.GetValue<int>("SqlServer:Porta");
+            Porta = configuracao.GetValue<int>("SqlServer:Porta");
             _contas = configuracao.GetSection("SqlServer:Contas").Get<List<Conta>>() ?? new List<Conta>();
         }
 
-        protected override async Task ExecuteAsync(CancellationToken cancelamento)
-        {
-            var ouvinte = new TcpListener(IPAddress.Loopback, _porta);
-            ouvinte.Start();
-            cancelamento.Register(ouvinte.Stop);
-
-            while (!cancelamento.IsCancellationRequested)
-            {
-                TcpClient cliente;
-                try { cliente = await ouvinte.AcceptTcpClientAsync(cancelamento); } catch (Exception) { return; }
-                _ = Task.Run(() => Atender(cliente));
-            }
-        }
-
-        private async Task Atender(TcpClient cliente)
+        protected override async Task Atender(TcpClient cliente)
         {
             using (cliente)
             {
