@@ -23,6 +23,7 @@ if ! curl -s -o /dev/null https://localhost:5443/estado; then
 fi
 
 for _ in $(seq 1 60); do
-  curl -s -o /dev/null https://localhost:5443/estado && (exec 3<>/dev/tcp/127.0.0.1/2525) 2>/dev/null && xdpyinfo -display "$DISPLAY" >/dev/null 2>&1 && break
+  curl -s -o /dev/null https://localhost:5443/estado && (exec 3<>/dev/tcp/127.0.0.1/2525) 2>/dev/null \
+    && (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null && (exec 3<>/dev/tcp/127.0.0.1/5447) 2>/dev/null && xdpyinfo -display "$DISPLAY" >/dev/null 2>&1 && break
   sleep 0.5
 done
