@@ -16,4 +16,6 @@ fi
 if ! cmp -s ca.pem /usr/local/share/ca-certificates/backend-ca-local.crt; then
   cp ca.pem /usr/local/share/ca-certificates/backend-ca-local.crt
   update-ca-certificates >/dev/null 2>&1
+  # O gancho do ca-certificates-mono só acrescenta certificados novos; uma CA refeita com o mesmo nome vai por cert-sync.
+  if command -v cert-sync >/dev/null; then cert-sync --quiet /etc/ssl/certs/ca-certificates.crt; fi
 fi
