@@ -44,7 +44,10 @@ namespace GALROTEC.Framework.Configuracao.Tests
                 UsuarioDoBancoDeDados = "metadados",
                 SenhaDoBancoDeDados = senha,
             });
-            File.WriteAllText(_pasta + dominio.Replace(":", "-") + "." + SecurityConfig.extensaoLicenca, criptografar ? Criptografia.GerarCriptografiaSimples(json) : json);
+            // Escrito fora e movido para a pasta, para o monitor não ler o arquivo pela metade.
+            string temporario = Path.GetTempFileName();
+            File.WriteAllText(temporario, criptografar ? Criptografia.GerarCriptografiaSimples(json) : json);
+            File.Move(temporario, _pasta + dominio.Replace(":", "-") + "." + SecurityConfig.extensaoLicenca);
         }
 
         [Fact]
