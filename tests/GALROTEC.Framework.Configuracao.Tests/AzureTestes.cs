@@ -17,7 +17,7 @@ namespace GALROTEC.Framework.Configuracao.Tests
     {
         private readonly string _sufixo = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        static AzureTestes()
+        public AzureTestes()
         {
             Environment.SetEnvironmentVariable("AZURE_AUTHORITY_HOST", "https://localhost:5444/dstsv2/");
             Integracoes.AzureKeyVaultURL = "https://127.0.0.1:5444/";
