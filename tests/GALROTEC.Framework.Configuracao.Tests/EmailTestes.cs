@@ -61,10 +61,10 @@ namespace GALROTEC.Framework.Configuracao.Tests
             return new Attachment(new MemoryStream(Encoding.UTF8.GetBytes(conteudo)), nome) { ContentId = contentId };
         }
 
-        private static ObjetoDeEnvioDeEmail Objeto(string assunto, string servidor = "", List<Anexo> anexos = null, string destino = "cliente@metadados.com.br")
+        private static ObjetoDeEnvioDeEmail Objeto(string assunto, string servidor = "", List<Anexo> anexos = null, string destino = "cliente@metadados.com.br", string texto = "")
         {
             return new ObjetoDeEnvioDeEmail(destino, Remetente, assunto, "<p>corpo " + assunto + "</p>", new List<ObjetoDeEnvioDeEmail.Custom_Headers>(),
-                anexos ?? new List<Anexo>(), new List<Anexo>(), servidor, PortaSmtp, "", "", false);
+                anexos ?? new List<Anexo>(), new List<Anexo>(), servidor, PortaSmtp, "", "", false, texto);
         }
 
         private static Anexo Grande() => new Anexo { filename = "grande.pdf", mimetype = "application/pdf", fileblob = Convert.ToBase64String(new byte[1500000]) };
@@ -95,7 +95,7 @@ namespace GALROTEC.Framework.Configuracao.Tests
             Assert.True(ServicoDeEmail.EnviarEmailComTemplate(new MailMessage(Remetente, "f@metadados.com.br", marcadores[5], "<b>f</b>"), new SmtpClient(Smtp, PortaSmtp), out string erro));
             Assert.Equal("", erro);
             var inline = new List<Anexo> { new Anexo { filename = "Logo.png", mimetype = "image/png", fileblob = Convert.ToBase64String(new byte[] { 1, 2, 3 }) } };
-            Assert.True(ServicoDeEmail.EnviarEmail(Objeto(marcadores[6], Smtp, inline), out var retorno, out _));
+            Assert.True(ServicoDeEmail.EnviarEmail(Objeto(marcadores[6], Smtp, inline, texto: "Olá em texto"), out var retorno, out _));
             Assert.Equal(EnumeradorDeRetornoDeEmailSMTP2GO.delivered, retorno);
 
             Assert.Equal("relatorio.txt", ((MimePart)Recebida(marcadores[0]).Attachments.Single()).FileName);
@@ -104,6 +104,7 @@ namespace GALROTEC.Framework.Configuracao.Tests
             foreach (var marcador in marcadores.Skip(3).Take(3))
                 Assert.NotNull(Recebida(marcador).HtmlBody);
             Assert.Contains(Recebida(marcadores[6]).BodyParts, x => x.ContentId == "Logo.png");
+            Assert.Contains(Recebida(marcadores[6]).BodyParts.OfType<TextPart>(), x => x.IsPlain && x.Text == "Olá em texto");
         }
 
         [Fact]

@@ -11,7 +11,7 @@ namespace GALROTEC.Framework.Configuracao
             sender = remetente;
             subject = assunto;
             html_body = conteudo;
-            this.text_body = "";
+            this.text_body = text_body;
 
             if (headers.Count > 0)
             {
