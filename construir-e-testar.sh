@@ -5,7 +5,7 @@ cd "$(dirname "$0")"
 
 apt-get update -qq
 DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete ca-certificates-mono libgdiplus \
-  xvfb x11-utils xdotool python3-aiosmtpd openssl curl >/dev/null
+  xvfb x11-utils xdotool trayer python3-aiosmtpd openssl curl >/dev/null
 
 dotnet build BackEnd.slnx -nologo -v q
 source stubs/iniciar.sh

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using LeitorBiometricoCore;
 using LeitorBiometricoCore.Models.Enums;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -20,10 +21,19 @@ namespace LeitorBiometricoCore.Tests
             return (T)typeof(Form1).GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(formulario);
         }
 
-        [Fact]
-        public void MenuConfiguracoesDaBandejaAbreAJanelaDeConfiguracoes()
+        /// <summary>Form1 cujo ícone sai da bandeja junto com ele: no Mono o contêiner não descarta o NotifyIcon, e o Form1 só o
+        /// descarta na saída do processo, que no processo de testes vem de outra thread e trava com uma bandeja no ar.</summary>
+        private static Form1 NovoFormulario()
         {
-            using (var formulario = new Form1())
+            var formulario = new Form1();
+            formulario.Disposed += (s, e) => Campo<NotifyIcon>(formulario, "notifyIcon1").Dispose();
+            return formulario;
+        }
+
+        [Fact]
+        public void MenuDaBandejaAbreAsConfiguracoesEFecharEncerraOLeitor()
+        {
+            using (var formulario = NovoFormulario())
             {
                 // No Mono, PerformClick não dispara ItemClicked do menu: o clique vem do X (xdotool), como o do usuário.
                 var menu = Campo<ContextMenuStrip>(formulario, "contextMenuStrip1");
@@ -43,6 +53,20 @@ namespace LeitorBiometricoCore.Tests
                 Assert.Equal("Configurações", janela.Text);
                 janela.Close();
             }
+
+            // "Fechar" encerra o executável real com o código 1 e informa o sistema que o leitor está inativo.
+            using (var leitor = new Leitor("Validar", Leitor.NovaPessoa(), 2).Iniciar())
+            {
+                Assert.True(Leitor.Esperar(() => leitor.Sessao()["Status"].Values<bool>().Contains(true)));
+                Assert.True(Leitor.Esperar(() =>
+                {
+                    Leitor.ClicarEmFecharNoMenuDaBandeja();
+                    return leitor.Processo.WaitForExit(3000);
+                }, 60), leitor.Saida.ToString());
+
+                Assert.Equal(1, leitor.Processo.ExitCode);
+                Assert.Equal(new[] { true, false }, leitor.Sessao()["Status"].Values<bool>());
+            }
         }
 
         [Theory]
@@ -50,7 +74,7 @@ namespace LeitorBiometricoCore.Tests
         [InlineData(EnumeradorDeTipoDeLicenca.Flow)]
         public void AjustarTemaColocaAsImagensDoTemaNosBotoes(EnumeradorDeTipoDeLicenca tipo)
         {
-            using (var formulario = new Form1())
+            using (var formulario = NovoFormulario())
             {
                 formulario.Parametros = new Parametros { TipoDeLicenca = tipo };
 

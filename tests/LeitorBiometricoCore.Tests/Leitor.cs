@@ -88,13 +88,33 @@ namespace LeitorBiometricoCore.Tests
             return condicao();
         }
 
-        /// <summary>Janelas visíveis cujo texto atende ao padrão (xdotool).</summary>
-        public static string[] Janelas(string padrao)
+        private static string[] Executar(string programa, string argumentos)
         {
-            var busca = Process.Start(new ProcessStartInfo("xdotool", $"search --onlyvisible --name \"{padrao}\"") { UseShellExecute = false, RedirectStandardOutput = true });
-            var janelas = busca.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            busca.WaitForExit();
-            return janelas;
+            var processo = Process.Start(new ProcessStartInfo(programa, argumentos) { UseShellExecute = false, RedirectStandardOutput = true });
+            var linhas = processo.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            processo.WaitForExit();
+            return linhas;
+        }
+
+        /// <summary>Janelas visíveis cujo texto atende ao padrão (xdotool).</summary>
+        public static string[] Janelas(string padrao, string opcoes = "")
+        {
+            return Executar("xdotool", $"search --onlyvisible {opcoes} --name \"{padrao}\"");
+        }
+
+        /// <summary>Abre pelo X o menu do ícone mais novo da bandeja (trayer) e clica no último item (Fechar).</summary>
+        public static void ClicarEmFecharNoMenuDaBandeja()
+        {
+            string icone = null;
+            Esperar(() => (icone = Executar("xwininfo", "-children -id " + Janelas("^panel$").Single()).Select(x => x.Trim())
+                .FirstOrDefault(x => x.StartsWith("0x") && !x.Contains(" 1x1+"))?.Split(' ')[0]) != null);
+            var antes = Janelas("", "--maxdepth 1");
+            Process.Start("xdotool", $"mousemove --window {icone} 12 12 click 3").WaitForExit();
+
+            string menu = null;
+            Esperar(() => (menu = Janelas("", "--maxdepth 1").Except(antes).FirstOrDefault()) != null, 5);
+            int altura = int.Parse(Executar("xdotool", "getwindowgeometry --shell " + menu).Single(x => x.StartsWith("HEIGHT=")).Substring(7));
+            Process.Start("xdotool", $"mousemove --window {menu} 20 {altura - 12} click 1").WaitForExit();
         }
 
         /// <summary>Clica, pelo X (xdotool), nas janelas visíveis com esse texto.</summary>

@@ -116,6 +116,7 @@ namespace LeitorBiometricoCore.Tests
             using (var leitor = new Leitor("Cadastrar", Leitor.NovaPessoa(), 2, digitais: DedoUm).Iniciar())
             {
                 Assert.True(leitor.ClicarAte("FECHAR", () => leitor.Processo.HasExited));
+                Assert.Equal(0, leitor.Processo.ExitCode);
                 Assert.Equal(new[] { true, false }, leitor.Sessao()["Status"].Values<bool>());
             }
         }

@@ -54,6 +54,7 @@ namespace LeitorBiometricoCore
 
         private void Domain_ProcessExit(object sender, EventArgs e)
         {
+            notifyIcon1.Dispose();
             AtualizarStatus(false);
         }
 
