@@ -37,6 +37,10 @@ namespace ServicosComuns.Tests
             Assert.Equal(10m, DataHoraUtils.DiasEntre(new DateTime(2020, 1, 10), new DateTime(2020, 1, 1)));
             Assert.Equal(14, new DateTime(2019, 11, 30).MesesEntre(new DateTime(2021, 1, 1)));
             Assert.Equal(12.5, new DateTime(2000, 1, 1).IdadeExata(new DateTime(2012, 7, 2)), 2);
+
+            // Nascido no fim do ano passado, com menos de um ano: idade em meses, como a de quem nasceu neste ano.
+            var hoje = DateTime.Now;
+            Assert.Equal(hoje.Month == 12 && hoje.Day == 31 ? (1, "Anos") : (hoje.Month, "Meses"), ((DateTime?)new DateTime(hoje.Year - 1, 12, 31)).ObterIdadeComDescricao());
         }
 
         [Fact]
@@ -52,6 +56,8 @@ namespace ServicosComuns.Tests
             Assert.True(((DateTime?)data).MesOuAnoDiferentes(new DateTime(2014, 10, 1)));
             Assert.True(data.MesEAnoMenorOuIgual(new DateTime(2013, 10, 1)));
             Assert.False(data.MesEAnoMenorOuIgual(new DateTime(2013, 9, 30)));
+            Assert.True(new DateTime(2013, 12, 1).MesEAnoMenor(new DateTime(2014, 1, 1)));
+            Assert.False(data.MesEAnoMenor(new DateTime(2013, 10, 1)));
         }
 
         [Fact]

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using ServicosComuns;
 using ServicosComuns.Logger;
 using ServicosComuns.Utils;
@@ -44,6 +46,7 @@ namespace ServicosComuns.Tests
             Assert.Equal("Nome", info.Propriedade.Name);
             Assert.Equal("Caio", info.ValorPropriedade);
             Assert.Null(pessoa.BuscaInfoPropriedade("Inexistente").Propriedade);
+            Assert.Null(pessoa.BuscaInfoPropriedade("Inexistente.Nome").Propriedade);
         }
 
         [Fact]
@@ -88,6 +91,15 @@ namespace ServicosComuns.Tests
             Assert.Equal(umaVez, compartilhadoDuasVezes);
             Assert.True(duasInstancias > umaVez);
             Assert.Equal(0, MemoryCalculator.Estimar(null));
+
+            // Chamadas ao mesmo tempo não dividem os objetos já visitados.
+            var familia = new Pessoa { Nome = "Ana" };
+            for (int i = 0; i < 300; i++)
+                familia.Dependentes.Add(new Pessoa { Nome = "Dependente " + i });
+            long esperado = MemoryCalculator.Estimar(familia);
+            var estimativas = Task.WhenAll(Enumerable.Range(0, 2).Select(_ => Task.Factory.StartNew(() =>
+                Enumerable.Range(0, 10).Select(x => MemoryCalculator.Estimar(familia)).ToArray(), TaskCreationOptions.LongRunning))).Result;
+            Assert.All(estimativas.SelectMany(x => x), x => Assert.Equal(esperado, x));
         }
 
         [Fact]

@@ -117,8 +117,7 @@ namespace ServicosComuns
 
         public static bool MesEAnoMenor(this DateTime dataHora, DateTime outraDataHora)
         {
-            return dataHora.Month < outraDataHora.Month
-                && dataHora.Year < outraDataHora.Year;
+            return new DateTime(dataHora.Year, dataHora.Month, 1) < new DateTime(outraDataHora.Year, outraDataHora.Month, 1);
         }
 
         public static bool MesEAnoMenorOuIgual(this DateTime dataHora, DateTime outraDataHora)
@@ -194,7 +193,7 @@ namespace ServicosComuns
         }
 
         /// <summary>
-        /// Recebe duas datas retorna em meses.
+        /// Recebe duas datas e retorna a idade em anos contada por mês (o dia do mês não conta).
         /// </summary>
         public static int IdadeMensal(this DateTime DataDeNascimento, DateTime DataDeReferencia)
         {
@@ -300,6 +299,10 @@ namespace ServicosComuns
                     //Caso a idade esteja batendo aniversario no ano atual,
                     //mas o mes atual é menor que o mes de nascimento decrementa a idade.
                     idade--;
+
+                    //Caso ainda não tenha um ano de vida (nasceu no ano anterior) calcula quantos meses tem de vida.
+                    if (idade == 0)
+                        return (Idade: dataNascimento.MesesEntre(dataAtual), Descricao: "Meses");
                     return (Idade: idade, Descricao: "Anos");
                 }
 

@@ -16,8 +16,13 @@ public static class MemoryCalculator
 		if (obj == null)
 			return 0;
 
-		_visitados.Clear();
-		return EstimarRecursivo(obj);
+		lock (_visitados)
+		{
+			_visitados.Clear();
+			long tamanho = EstimarRecursivo(obj);
+			_visitados.Clear(); // não guarda o grafo depois da estimativa
+			return tamanho;
+		}
 	}
 
 	private static long EstimarRecursivo(object obj)

@@ -13,7 +13,7 @@ namespace ServicosComuns
     {
         public static InfoPropriedade BuscaInfoPropriedade(this object obj, string nomePropriedade)
         {
-            var infoPropriedade = new InfoPropriedade();
+            InfoPropriedade infoPropriedade = null;
             var propriedades = nomePropriedade.Split('.');
             foreach (var propriedade in propriedades)
             {
@@ -26,7 +26,7 @@ namespace ServicosComuns
                     propriedadeAtual = propriedade.Split('[')[0].ToString();
                 }
 
-                if (infoPropriedade.Propriedade != null)
+                if (infoPropriedade != null)
                 {
                     infoPropriedade = GetInfoPropriedade(infoPropriedade.ValorPropriedade, propriedadeAtual, indice);
                 }
