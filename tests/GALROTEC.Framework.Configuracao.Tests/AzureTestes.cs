@@ -73,6 +73,7 @@ namespace GALROTEC.Framework.Configuracao.Tests
         {
             Integracoes.AzureKeyVaultUsarSufixoNomeDaMaquina = false;
             Assert.Equal("cliente-metadados-com-br-licenca", AzureKeyVaultConfig.RetornaNomeKeyVault("Cliente.Metadados.com.br", EnumeradorDeTipoDeChaveKeyVault.Licenca));
+            Assert.Equal("cliente-metadados-gp", AzureKeyVaultConfig.RetornaDominioDoKeyVault(AzureKeyVaultConfig.RetornaNomeKeyVault("Cliente.Metadados.gp", EnumeradorDeTipoDeChaveKeyVault.Licenca)));
 
             Integracoes.AzureKeyVaultUsarSufixoNomeDaMaquina = true;
             Assert.Equal(("cliente-metadados-com-br-licenca-" + Dns.GetHostName().Replace("_", "-")).ToLower(),

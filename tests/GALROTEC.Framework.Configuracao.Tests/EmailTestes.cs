@@ -85,9 +85,10 @@ namespace GALROTEC.Framework.Configuracao.Tests
         [Fact]
         public void EnviosPorSmtpEntregamAssuntoCorpoEAnexos()
         {
-            string[] marcadores = Enumerable.Range(0, 7).Select(_ => Marcador()).ToArray();
+            string[] marcadores = Enumerable.Range(0, 8).Select(_ => Marcador()).ToArray();
 
             Assert.True(ServicoDeEmail.EnviarEmail("a@metadados.com.br", marcadores[0], "<b>oi</b>", Smtp, PortaSmtp, new List<Attachment> { Arquivo("relatorio.txt", "conteudo") }, Remetente));
+            Assert.True(ServicoDeEmail.EnviarEmail("h@metadados.com.br", marcadores[7], "<b>sem remetente</b>", Smtp, PortaSmtp));
             Assert.True(ServicoDeEmail.EnviarEmailHtml("b@metadados.com.br", marcadores[1], "<b>oi</b>", Smtp, PortaSmtp));
             Assert.True(ServicoDeEmail.EnviarEmailComTemplate("c@metadados.com.br", marcadores[2], "<b>modelo</b>", new List<Attachment> { Arquivo("modelo.txt", "x") }, Smtp, PortaSmtp));
             Assert.True(ServicoDeEmail.EnviarEmailComTemplate(new MailMessage(Remetente, "d@metadados.com.br", marcadores[3], "<b>d</b>"), Smtp, PortaSmtp));
@@ -95,7 +96,10 @@ namespace GALROTEC.Framework.Configuracao.Tests
             Assert.True(ServicoDeEmail.EnviarEmailComTemplate(new MailMessage(Remetente, "f@metadados.com.br", marcadores[5], "<b>f</b>"), new SmtpClient(Smtp, PortaSmtp), out string erro));
             Assert.Equal("", erro);
             var inline = new List<Anexo> { new Anexo { filename = "Logo.png", mimetype = "image/png", fileblob = Convert.ToBase64String(new byte[] { 1, 2, 3 }) } };
-            Assert.True(ServicoDeEmail.EnviarEmail(Objeto(marcadores[6], Smtp, inline, texto: "Olá em texto"), out var retorno, out _));
+            var objeto = Objeto(marcadores[6], Smtp, inline, texto: "Olá em texto");
+            objeto.to = new[] { "g@metadados.com.br", "g2@metadados.com.br" };
+            objeto.cc = new[] { "copia@metadados.com.br" };
+            Assert.True(ServicoDeEmail.EnviarEmail(objeto, out var retorno, out _));
             Assert.Equal(EnumeradorDeRetornoDeEmailSMTP2GO.delivered, retorno);
 
             Assert.Equal("relatorio.txt", ((MimePart)Recebida(marcadores[0]).Attachments.Single()).FileName);
@@ -105,6 +109,8 @@ namespace GALROTEC.Framework.Configuracao.Tests
                 Assert.NotNull(Recebida(marcador).HtmlBody);
             Assert.Contains(Recebida(marcadores[6]).BodyParts, x => x.ContentId == "Logo.png");
             Assert.Contains(Recebida(marcadores[6]).BodyParts.OfType<TextPart>(), x => x.IsPlain && x.Text == "Olá em texto");
+            Assert.Equal(new[] { "g@metadados.com.br", "g2@metadados.com.br", "copia@metadados.com.br" }, Recebida(marcadores[6]).To.Mailboxes.Concat(Recebida(marcadores[6]).Cc.Mailboxes).Select(x => x.Address));
+            Assert.Equal(Remetente, Recebida(marcadores[7]).From.Mailboxes.Single().Address);
         }
 
         [Fact]
@@ -112,13 +118,15 @@ namespace GALROTEC.Framework.Configuracao.Tests
         {
             string marcador = Marcador();
 
-            var situacoes = ServicoDeEmail.EnviarEmails(new List<ObjetoDeEnvioDeEmail> { Objeto(marcador, Smtp), Objeto(Marcador(), Smtp, new List<Anexo> { Grande() }) });
+            var varios = Objeto(marcador, Smtp);
+            varios.to = new[] { "a@metadados.com.br", "b@metadados.com.br" };
+            var situacoes = ServicoDeEmail.EnviarEmails(new List<ObjetoDeEnvioDeEmail> { varios, Objeto(Marcador(), Smtp, new List<Anexo> { Grande() }) });
             var verificacao = ServicoDeEmail.VerificarEmails(situacoes, CancellationToken.None);
 
             Assert.Equal(new[] { true, false }, situacoes.Select(x => x.Situacao));
             Assert.Equal(new[] { EnumeradorDeRetornoDeEmailSMTP2GO.delivered, EnumeradorDeRetornoDeEmailSMTP2GO.rejected }, verificacao.Select(x => x.RetornoDeEmail));
             Assert.All(verificacao, x => Assert.True(x.ServidorProprio));
-            Recebida(marcador);
+            Assert.Equal(2, Recebida(marcador).To.Count);
         }
 
         [Fact]
@@ -162,6 +170,14 @@ namespace GALROTEC.Framework.Configuracao.Tests
             Assert.False(ServicoDeEmail.EnviarEmail(Objeto(Marcador()), out var erroDaApi, out string mensagem));
             Assert.Equal(EnumeradorDeRetornoDeEmailSMTP2GO.erroAPI, erroDaApi);
             Assert.Contains("Unauthorized", mensagem);
+
+            // Enviado, mas a busca da situação nunca responde: a espera acaba e o envio volta como erro da API.
+            var enviado = Objeto(Marcador());
+            enviado.api_key = "api-smtp2go-testes";
+            var espera = System.Diagnostics.Stopwatch.StartNew();
+            Assert.False(ServicoDeEmail.EnviarEmail(enviado, out var semSituacao, out _));
+            Assert.Equal(EnumeradorDeRetornoDeEmailSMTP2GO.erroAPI, semSituacao);
+            Assert.True(espera.Elapsed < TimeSpan.FromMinutes(2));
         }
 
         [Fact]
@@ -182,6 +198,11 @@ namespace GALROTEC.Framework.Configuracao.Tests
 
             SMTP2GOAPI.api_key = new ServicoDeCriptografia().GerarCriptografiaSimples("chave-errada");
             Assert.False(ServicoDeEmail.EnviarEmails(new List<ObjetoDeEnvioDeEmail> { Objeto(Marcador()) }).Single().Situacao);
+
+            // API fora do ar: o e-mail dela volta como não enviado e os seguintes ainda são enviados.
+            SMTP2GOAPI.api_path = "https://localhost:1/v3";
+            Assert.Equal(new[] { false, true }, ServicoDeEmail.EnviarEmails(new List<ObjetoDeEnvioDeEmail> { Objeto(Marcador()), Objeto(Marcador(), Smtp) }).Select(x => x.Situacao));
+            Assert.Equal(new[] { false, true }, ServicoDeEmail.EnviarEmails(new List<ObjetoDeEnvioDeEmail> { Objeto(Marcador()), Objeto(Marcador(), Smtp) }, CancellationToken.None).Select(x => x.Situacao));
         }
 
         private static (string, string) Disposicao(MimeMessage mensagem)

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using GALROTEC.Framework.Configuracao;
 using Newtonsoft.Json;
@@ -33,13 +36,13 @@ namespace GALROTEC.Framework.Configuracao.Tests
 
         public void Dispose() => Directory.Delete(_pasta, true);
 
-        private void CriarLicenca(string dominio, string banco, string senha, bool criptografar = true)
+        private void CriarLicenca(string dominio, string banco, string senha, bool criptografar = true, string servidor = Servidor)
         {
             string json = JsonConvert.SerializeObject(new OJsonHashBD
             {
                 ChaveDoProduto = "PRODUTO-1",
                 Dominio = dominio,
-                HostDoBancoDeDados = Servidor,
+                HostDoBancoDeDados = servidor,
                 NomeDoBancoDeDados = banco,
                 UsuarioDoBancoDeDados = "metadados",
                 SenhaDoBancoDeDados = senha,
@@ -67,6 +70,12 @@ namespace GALROTEC.Framework.Configuracao.Tests
             Assert.Equal("SQLServer", configuracoes.ProvedorDeDados);
             Assert.Contains("Initial Catalog=cliente1", configuracoes.StringDeConexao);
             Assert.Contains("Data Source=" + Servidor, configuracoes.StringDeConexao);
+
+            // Domínio e base sem licença, com outras licenças carregadas, não têm licença.
+            Assert.Null(SecurityConfig.retornaLicencaPorDominio("sem-licenca.metadados.com.br"));
+            Assert.Null(SecurityConfig.retornaLicencaPorBaseDeDados("sem-licenca"));
+            // Um arquivo apagado depois de listado não conta como em uso: o erro chega a quem lê.
+            Assert.Throws<FileNotFoundException>(() => SecurityConfig.IsFileLocked(_pasta + "apagada." + SecurityConfig.extensaoLicenca));
         }
 
         [Fact]
@@ -80,6 +89,21 @@ namespace GALROTEC.Framework.Configuracao.Tests
 
             Assert.Equal(new[] { "valida" }, SecurityConfig.cacheDeLicencaPorDominio.Keys);
             Assert.Equal(new[] { "cliente2" }, SecurityConfig.cacheDeLicencaPorBase.Keys);
+        }
+
+        [Fact]
+        public void ServidorQueNaoRespondeOLoginNaoPrendeACargaDasLicencas()
+        {
+            var servidorMudo = new TcpListener(IPAddress.Loopback, 0);
+            servidorMudo.Start();
+            CriarLicenca("mudo", "cliente1", "Senha@2026", servidor: "localhost," + ((IPEndPoint)servidorMudo.LocalEndpoint).Port);
+
+            var relogio = Stopwatch.StartNew();
+            SecurityConfig.Principal();
+
+            Assert.Empty(SecurityConfig.cacheDeLicencaPorDominio);
+            Assert.True(relogio.Elapsed < TimeSpan.FromMinutes(1), relogio.Elapsed.ToString());
+            servidorMudo.Stop();
         }
 
         [Fact]

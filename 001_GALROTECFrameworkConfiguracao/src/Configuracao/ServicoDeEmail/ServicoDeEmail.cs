@@ -117,7 +117,7 @@ namespace GALROTEC.Framework.Configuracao
                     smtpClient = new SmtpClient();
                 }
 
-                mail.From = new MailAddress(remetente);
+                mail.From = remetente != null ? new MailAddress(remetente) : new MailAddress(EmailSettings.Sender, EmailSettings.SenderName);
 
                 mail.To.Add(destino);
 
@@ -339,9 +339,10 @@ namespace GALROTEC.Framework.Configuracao
 
                             var searchParam = new BuscarStatusJSon(emailId: result.data.email_id.ToString());
                             var searchResult = false;
+                            var limiteDaEspera = DateTime.Now.AddMinutes(1);
 
-                            // esperar e-mail ser enviado.
-                            while (!searchResult)
+                            // esperar e-mail ser enviado, no máximo até o limite da espera.
+                            while (!searchResult && DateTime.Now < limiteDaEspera)
                             {
                                 response = httpClient.PostAsync(SMTP2GOAPI.api_path + "/activity/search", new StringContent(JsonConvert.SerializeObject(searchParam), Encoding.UTF8, "application/json")).Result;
                                 if (response.StatusCode == HttpStatusCode.OK)
@@ -404,7 +405,7 @@ namespace GALROTEC.Framework.Configuracao
             // Enviar E-mail com o próprio servidor
             try
             {
-                MailMessage mail = new MailMessage(email.sender, email.to[0], email.subject, email.html_body);
+                MailMessage mail = new MailMessage(email.sender, string.Join(",", email.to), email.subject, email.html_body);
                 mail.BodyEncoding = Encoding.UTF8;
                 AlternateView avHtml = AlternateView.CreateAlternateViewFromString(email.html_body, Encoding.UTF8, "text/html");
 
@@ -417,6 +418,11 @@ namespace GALROTEC.Framework.Configuracao
 
                     mail.AlternateViews.Add(avText);
                 }
+
+                if (email.cc != null && email.cc.Length > 0)
+                    mail.CC.Add(string.Join(",", email.cc));
+                if (email.bcc != null && email.bcc.Length > 0)
+                    mail.Bcc.Add(string.Join(",", email.bcc));
 
                 foreach (var item in email.custom_headers)
                 {
@@ -515,7 +521,12 @@ namespace GALROTEC.Framework.Configuracao
                     catch (Exception ex)
                     {
                         Console.WriteLine(ex.Message);
-                        return null;
+                        situacoesDeEnvioDeEmail.Add(new SituacaoDeEnvioDeEmail()
+                        {
+                            Email = email.to[0],
+                            EmailId = string.Empty,
+                            Situacao = false
+                        });
                     }
                 }
                 // Enviar E-mail com o próprio servidor
@@ -523,8 +534,13 @@ namespace GALROTEC.Framework.Configuracao
                 {
                     try
                     {
-                        MailMessage mail = new MailMessage(email.sender, email.to[0], email.subject, email.html_body);
+                        MailMessage mail = new MailMessage(email.sender, string.Join(",", email.to), email.subject, email.html_body);
                         mail.BodyEncoding = Encoding.UTF8;
+
+                        if (email.cc != null && email.cc.Length > 0)
+                            mail.CC.Add(string.Join(",", email.cc));
+                        if (email.bcc != null && email.bcc.Length > 0)
+                            mail.Bcc.Add(string.Join(",", email.bcc));
 
                         foreach (var item in email.custom_headers)
                         {
@@ -659,7 +675,7 @@ namespace GALROTEC.Framework.Configuracao
             // Enviar E-mail com o próprio servidor
             try
             {
-                MailMessage mail = new MailMessage(email.sender, email.to[0], email.subject, email.html_body);
+                MailMessage mail = new MailMessage(email.sender, string.Join(",", email.to), email.subject, email.html_body);
                 mail.BodyEncoding = Encoding.UTF8;
                 AlternateView avHtml = AlternateView.CreateAlternateViewFromString(email.html_body, Encoding.UTF8, "text/html");
 
@@ -788,7 +804,12 @@ namespace GALROTEC.Framework.Configuracao
                     catch (Exception ex)
                     {
                         Console.WriteLine(ex.Message);
-                        return null;
+                        situacoesDeEnvioDeEmail.Add(new SituacaoDeEnvioDeEmail()
+                        {
+                            Email = email.to[0],
+                            EmailId = string.Empty,
+                            Situacao = false
+                        });
                     }
                 }
                 // Enviar E-mail com o próprio servidor
@@ -796,8 +817,13 @@ namespace GALROTEC.Framework.Configuracao
                 {
                     try
                     {
-                        MailMessage mail = new MailMessage(email.sender, email.to[0], email.subject, email.html_body);
+                        MailMessage mail = new MailMessage(email.sender, string.Join(",", email.to), email.subject, email.html_body);
                         mail.BodyEncoding = Encoding.UTF8;
+
+                        if (email.cc != null && email.cc.Length > 0)
+                            mail.CC.Add(string.Join(",", email.cc));
+                        if (email.bcc != null && email.bcc.Length > 0)
+                            mail.Bcc.Add(string.Join(",", email.bcc));
 
                         foreach (var item in email.custom_headers)
                         {

@@ -260,7 +260,7 @@ namespace GALROTEC.Framework.Configuracao
                     return false;
                 }
             }
-            catch (IOException)
+            catch (IOException) when (File.Exists(file))
             {
                 return true;
             }
@@ -293,7 +293,7 @@ namespace GALROTEC.Framework.Configuracao
 
                 if (cacheDeLicencaPorDominio.Count > 0)
                 {
-                    licenca = cacheDeLicencaPorDominio[dominio];
+                    cacheDeLicencaPorDominio.TryGetValue(dominio, out licenca);
                     _licenca = licenca;
                 }
             }
@@ -313,7 +313,7 @@ namespace GALROTEC.Framework.Configuracao
 
                 if (cacheDeLicencaPorBase.Count > 0)
                 {
-                    licenca = cacheDeLicencaPorBase[baseDeDados];
+                    cacheDeLicencaPorBase.TryGetValue(baseDeDados, out licenca);
                     _licenca = licenca;
                 }
             }
@@ -406,7 +406,7 @@ namespace GALROTEC.Framework.Configuracao
 
                     try
                     {
-                        using (SqlConnection connection = new SqlConnection(_configuracoes.StringDeConexao.Replace("Connect Timeout = 300; MultipleActiveResultSets = true;", "")))
+                        using (SqlConnection connection = new SqlConnection(new SqlConnectionStringBuilder(_configuracoes.StringDeConexao) { ConnectTimeout = 15, MultipleActiveResultSets = false }.ConnectionString))
                         {
                             connection.Open();
                         }

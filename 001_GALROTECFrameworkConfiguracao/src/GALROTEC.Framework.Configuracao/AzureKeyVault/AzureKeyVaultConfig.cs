@@ -88,7 +88,7 @@ namespace GALROTEC.Framework.Configuracao
         }
         public static string RetornaDominioDoKeyVault(string nomeKeyVault)
         {
-            int final = nomeKeyVault.IndexOf(".gp") + 3 - 0;
+            int final = nomeKeyVault.IndexOf("-gp") + 3 - 0;
             string dominio = nomeKeyVault.Substring(0, (final));
             return dominio.ToLower();
         }
