@@ -1,5 +1,6 @@
 // Substituto (stand-in) da API Plugin do sistema web Metadados, que emite o link metadados:// e recebe
 // o estado do leitor, as digitais cadastradas e os logs de reconhecimento. Guarda tudo em memória.
+// Com falhas=N no pedido do link, recusa os N primeiros cadastros de digital dessa sessão, como um sistema fora do ar.
 using System.Collections.Concurrent;
 using GALROTEC.Framework.Configuracao;
 using Newtonsoft.Json;
@@ -22,6 +23,7 @@ namespace Servidores
         {
             public List<bool> Status { get; } = new List<bool>();
             public List<string> Requisicoes { get; } = new List<string>();
+            public int Falhas { get; set; }
         }
 
         public static void Mapear(IEndpointRouteBuilder app, string nomeDaAplicacao)
@@ -30,7 +32,7 @@ namespace Servidores
             app.MapGet("/link", (HttpRequest request) =>
             {
                 string token = Guid.NewGuid().ToString("N");
-                Sessoes[token] = new Sessao();
+                Sessoes[token] = new Sessao { Falhas = int.TryParse(request.Query["falhas"], out int falhas) ? falhas : 0 };
                 var parametros = new JObject
                 {
                     ["Acao"] = request.Query["acao"].ToString(),
@@ -71,6 +73,8 @@ namespace Servidores
 
                 lock (Trava)
                 {
+                    if (Sessoes[token].Falhas-- > 0)
+                        return Erro("Sistema indisponível");
                     Digitais.RemoveAll(x => (int)x["IdDaPessoa"] == (int)corpo["IdDaPessoa"] && (int)x["Dedo"] == (int)corpo["Dedo"]);
                     Digitais.Add(corpo);
                 }

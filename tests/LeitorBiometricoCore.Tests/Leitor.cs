@@ -25,9 +25,9 @@ namespace LeitorBiometricoCore.Tests
         public Process Processo { get; private set; }
         public System.Text.StringBuilder Saida { get; } = new System.Text.StringBuilder();
 
-        public Leitor(string acao, int pessoa, int? dedo = null, bool log = false, string[] digitais = null)
+        public Leitor(string acao, int pessoa, int? dedo = null, bool log = false, string[] digitais = null, int falhas = 0)
         {
-            Link = Http.GetStringAsync($"{UrlDoSistema}/link?acao={acao}&pessoa={pessoa}&dedo={dedo}&log={(log ? "true" : "false")}").Result;
+            Link = Http.GetStringAsync($"{UrlDoSistema}/link?acao={acao}&pessoa={pessoa}&dedo={dedo}&log={(log ? "true" : "false")}&falhas={falhas}").Result;
             Parametros = new Parametros().Criar(Link.Replace("metadados://", "").TrimEnd('/'));
 
             string pasta = Path.Combine(Path.GetTempPath(), "leitor-" + Guid.NewGuid().ToString("N"));

@@ -43,8 +43,14 @@ namespace LeitorBiometricoCore.Tests
             {
                 Assert.True(Leitor.Esperar(() => leitor.Sessao()["Status"].Values<bool>().Contains(true)));
 
-                var comando = Registry.ClassesRoot.OpenSubKey(@"metadados\shell\open\command").GetValue("").ToString();
-                Assert.EndsWith("LeitorBiometricoCore.exe %1", comando);
+                // O Mono grava as chaves abertas no registro alguns segundos depois (o Windows, na hora).
+                Assert.True(Leitor.Esperar(() =>
+                {
+                    using (var protocolo = Registry.ClassesRoot.OpenSubKey("metadados"))
+                        return (string)protocolo?.GetValue("URL Protocol") == "";
+                }));
+                Assert.Equal("\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LeitorBiometricoCore.exe") + "\" \"%1\"",
+                    Registry.ClassesRoot.OpenSubKey(@"metadados\shell\open\command").GetValue(""));
             }
         }
 
@@ -75,12 +81,14 @@ namespace LeitorBiometricoCore.Tests
         }
 
         [Fact]
-        public void P2_CadastrarGuardaOTemplateJuntadoAposRepetirACapturaFraca()
+        public void P2_CadastrarGuardaOTemplateJuntadoAposRepetirACapturaFracaEUmaFalhaAoSalvar()
         {
             int pessoa = Leitor.NovaPessoa();
-            using (var leitor = new Leitor("Cadastrar", pessoa, 3, digitais: new[] { "fraca" }.Concat(DedoUm).ToArray()).Iniciar())
+            using (var leitor = new Leitor("Cadastrar", pessoa, 3, digitais: new[] { "fraca" }.Concat(DedoUm).ToArray(), falhas: 1).Iniciar())
             {
+                // O sistema recusa o primeiro envio: o botão volta a ficar ativo e o segundo clique salva.
                 Assert.True(leitor.ClicarAte("SALVAR E FECHAR", () => Registros("Digitais", pessoa).Any()));
+                Assert.Equal(2, leitor.Sessao()["Requisicoes"].Values<string>().Count(x => x.EndsWith("/Plugin")));
 
                 var digital = Registros("Digitais", pessoa).Single();
                 Assert.Equal(3, (int)digital["Dedo"]);

@@ -38,25 +38,26 @@ namespace LeitorBiometricoCore
         {
             try
             {
-                RegistryKey key = Registry.ClassesRoot.OpenSubKey(nomeDoProtocolo);
+                RegistryKey key = Registry.ClassesRoot.OpenSubKey(nomeDoProtocolo, true);
 
                 if (key == null)
                 {
                     key = Registry.ClassesRoot.CreateSubKey(nomeDoProtocolo);
                     key.SetValue(string.Empty, "URL: " + nomeDoProtocolo + " Protocolo");
-                    key.SetValue("URL Protocolo", string.Empty);
+                    key.SetValue("URL Protocol", string.Empty);
 
                     key = key.CreateSubKey(@"shell\open\command");
 
-                    key.SetValue(string.Empty, caminhoBase + " %1");
+                    key.SetValue(string.Empty, "\"" + caminhoBase + "\" \"%1\"");
                 }
                 else
                 {
+                    key.SetValue("URL Protocol", string.Empty); // registros antigos podem não ter a marca de protocolo
                     RegistryKey subKey = key.OpenSubKey(@"shell\open\command", true);
-                    if (subKey.GetValue("").ToString() != caminhoBase + " %1")
+                    if (subKey.GetValue("").ToString() != "\"" + caminhoBase + "\" \"%1\"")
                     {
                         subKey.DeleteValue("");
-                        subKey.SetValue(string.Empty, caminhoBase + " %1");
+                        subKey.SetValue(string.Empty, "\"" + caminhoBase + "\" \"%1\"");
                     }
                 }
 

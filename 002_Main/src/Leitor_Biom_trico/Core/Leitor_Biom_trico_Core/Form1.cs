@@ -572,6 +572,7 @@ namespace LeitorBiometricoCore
             BtnSalvarEFechar.Enabled = false;
 
             var sucesso = await EnviarTemplate(template);
+            BtnSalvarEFechar.Enabled = !sucesso;
 
             if (sucesso)
             {
