@@ -171,12 +171,14 @@ namespace GALROTEC.Framework.Configuracao.Tests
             Assert.Equal(EnumeradorDeRetornoDeEmailSMTP2GO.erroAPI, erroDaApi);
             Assert.Contains("Unauthorized", mensagem);
 
-            // Enviado, mas a busca da situação nunca responde: a espera acaba e o envio volta como erro da API.
-            var enviado = Objeto(Marcador());
-            enviado.api_key = "api-smtp2go-testes";
+            // Enviados, mas a busca da situação nunca responde: a espera acaba e o envio volta como erro da API.
+            var enviados = new[] { Objeto(Marcador()), Objeto(Marcador()) };
+            Array.ForEach(enviados, x => x.api_key = "api-smtp2go-testes");
             var espera = System.Diagnostics.Stopwatch.StartNew();
-            Assert.False(ServicoDeEmail.EnviarEmail(enviado, out var semSituacao, out _));
-            Assert.Equal(EnumeradorDeRetornoDeEmailSMTP2GO.erroAPI, semSituacao);
+            var semSituacao = Task.WhenAll(
+                Task.Run(() => (ServicoDeEmail.EnviarEmail(enviados[0], out var retorno, out _), retorno)),
+                Task.Run(() => (ServicoDeEmail.EnviarEmail(enviados[1], CancellationToken.None, out var retorno, out _), retorno))).Result;
+            Assert.All(semSituacao, x => Assert.Equal((false, EnumeradorDeRetornoDeEmailSMTP2GO.erroAPI), x));
             Assert.True(espera.Elapsed < TimeSpan.FromMinutes(2));
         }
 

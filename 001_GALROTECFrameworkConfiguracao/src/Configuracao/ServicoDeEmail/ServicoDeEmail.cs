@@ -608,10 +608,11 @@ namespace GALROTEC.Framework.Configuracao
 
                             var searchParam = new BuscarStatusJSon(emailId: result.data.email_id.ToString());
                             var searchResult = false;
+                            var limiteDaEspera = DateTime.Now.AddMinutes(1);
 
-                            // esperar e-mail ser enviado.
+                            // esperar e-mail ser enviado, no máximo até o limite da espera.
                             token.ThrowIfCancellationRequested();
-                            while (!searchResult)
+                            while (!searchResult && DateTime.Now < limiteDaEspera)
                             {
                                 response = httpClient.PostAsync(SMTP2GOAPI.api_path + "/activity/search", new StringContent(JsonConvert.SerializeObject(searchParam), Encoding.UTF8, "application/json")).Result;
                                 if (response.StatusCode == HttpStatusCode.OK)
