@@ -59,7 +59,6 @@ namespace GALROTEC.Framework.Configuracao
 
             try
             {
-                ServicoDeCriptografia sd = new ServicoDeCriptografia();
                 smtpClient = new SmtpClient(servidorDoEmail, porta.Value);
                 smtpClient.Credentials = new NetworkCredential(usuarioDoEmail, senhaDoEmail);
                 smtpClient.EnableSsl = conexaoSeguraDoEmail;
@@ -876,13 +875,11 @@ namespace GALROTEC.Framework.Configuracao
             // Apenas smtp2go
             foreach (var item in situacaosEmails.Where(x => !x.EmailId.Contains("servidorProprio")))
             {
-                var erroEmail = EnumeradorDeRetornoDeEmailSMTP2GO.processed;
-
                 verificacaoDeSituacaoDeEnviodeEmail.Add(new SituacaoDeVerificacaoDeEmail()
                 {
                     Email = item.Email,
                     EmailId = item.EmailId,
-                    RetornoDeEmail = erroEmail,
+                    RetornoDeEmail = EnumeradorDeRetornoDeEmailSMTP2GO.processed,
                     ServidorProprio = false
                 });
 

@@ -39,7 +39,7 @@ namespace GALROTEC.Framework.Configuracao
 
         public static void SalvaConteudo(string nomeKeyVault, string conteudo)
         {
-            var resultado = AzureKeyVaultConexao.Client.SetSecret(nomeKeyVault, conteudo);
+            AzureKeyVaultConexao.Client.SetSecret(nomeKeyVault, conteudo);
         }
 
         public static List<SecretProperties> ListarLicencas()
@@ -54,23 +54,22 @@ namespace GALROTEC.Framework.Configuracao
         }
         public static string BuscarServicoEsocialComMenorQuantidadeDeLicencas()
         {
-            AzureKeyVaultConexao.Client.GetPropertiesOfSecrets();
             var secrets = AzureKeyVaultConexao.Client.GetPropertiesOfSecrets();
             
-            string maiorDominio = string.Empty;
-            int maiorQuantidade = int.MaxValue;
+            string servicoComMenosLicencas = string.Empty;
+            int menorQuantidade = int.MaxValue;
             foreach (var item in secrets.Where(x => x.Name.ToLower().Contains("-" + TiposComplexos.EnumeradorDeTipoDeChaveKeyVault.ServicoESocial.ToString().ToLower())))
             {
                 string licencas = RetornaConteudo(item.Name);
                 int total = licencas.Split("|").Length;
-                if (total <= maiorQuantidade)
+                if (total <= menorQuantidade)
                 {
-                    maiorDominio = item.Name;
-                    maiorQuantidade = total;
+                    servicoComMenosLicencas = item.Name;
+                    menorQuantidade = total;
                 }
             }
 
-            return maiorDominio;
+            return servicoComMenosLicencas;
         }
         public static void Excluir(string nomeKeyVault)
         {
@@ -88,8 +87,8 @@ namespace GALROTEC.Framework.Configuracao
         }
         public static string RetornaDominioDoKeyVault(string nomeKeyVault)
         {
-            int final = nomeKeyVault.IndexOf("-gp") + 3 - 0;
-            string dominio = nomeKeyVault.Substring(0, (final));
+            int final = nomeKeyVault.IndexOf("-gp") + 3;
+            string dominio = nomeKeyVault.Substring(0, final);
             return dominio.ToLower();
         }
     }
