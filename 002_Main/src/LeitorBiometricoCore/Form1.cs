@@ -93,7 +93,7 @@ namespace LeitorBiometricoCore
             try
             {
                 // Transforma os parâmetros para string e remove metadados:// do início da string
-                var parametros = Environment.GetCommandLineArgs()[1].ToString().Replace("metadados://", "");
+                var parametros = Environment.GetCommandLineArgs()[1].Replace("metadados://", "");
 
                 //Caso termine com / remove
                 parametros = parametros.EndsWith("/") ? parametros.SubistituiUltimaOcorrencia("/", "") : parametros;
@@ -429,9 +429,7 @@ namespace LeitorBiometricoCore
                     {
                         using MemoryStream memory = new MemoryStream();
                         fingerPrintImage.Save(memory, ImageFormat.Bmp);
-                        string imagemBase64 = Convert.ToBase64String(memory.ToArray());
-
-                        imagemParaGuardar = imagemBase64;
+                        imagemParaGuardar = Convert.ToBase64String(memory.ToArray());
                     }
 
                     return ret;
