@@ -180,9 +180,7 @@ public static class StringUtils
 	{
 		if (fonte == null) return null;
 
-		var result = Regex.Replace(fonte, @"[^0-9]", "");
-
-		return result;
+		return Regex.Replace(fonte, @"[^0-9]", "");
 	}
 
 	public static string RemoverCaracteresEspeciais(this string texto, string[]? caracteresEspeciais = null)
@@ -233,13 +231,12 @@ public static class StringUtils
 	{
 		if (string.IsNullOrEmpty(codigo)) { return null; }
 		var campo = string.Empty;
-		var valor = codigo;
 
-		for (var i = 0; i < valor.Length; ++i)
+		for (var i = 0; i < codigo.Length; ++i)
 		{
-			if (char.IsDigit(valor[i]))
+			if (char.IsDigit(codigo[i]))
 			{
-				campo += valor[i];
+				campo += codigo[i];
 			}
 		}
 

@@ -68,13 +68,7 @@ public static class DataDiasUtils
 		if (!dataA.HasValue || !dataB.HasValue)
 			return false;
 
-		var data1 = dataA.UltimoDiaNoMes();
-		var data2 = dataB.UltimoDiaNoMes();
-		if (data1.HasValue != data2.HasValue)
-			return false;
-		if (!data1.HasValue)
-			return true;
-		return data1.GetValueOrDefault() == data2.GetValueOrDefault();
+		return dataA.UltimoDiaNoMes() == dataB.UltimoDiaNoMes();
 	}
 
 	/// <summary>
@@ -97,9 +91,7 @@ public static class DataDiasUtils
 	/// <returns><see cref="int"/> contendo o resultado da diferença</returns>
 	public static int DiferencaDeDatasEmDias(DateTime dataMenor, DateTime dataMaior)
 	{
-		var diferenca = dataMaior - dataMenor;
-
-		return diferenca.Days;
+		return (dataMaior - dataMenor).Days;
 	}
 
 	/// <summary>

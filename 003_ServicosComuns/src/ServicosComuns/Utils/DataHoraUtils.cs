@@ -22,9 +22,9 @@ namespace ServicosComuns
         public static int ObterMinutos(this string horas)
         {
             int retorno = 0;
-            if (!horas.Contains(":"))
+            if (!horas.Contains(SeparadorDeHorario))
                 return retorno;
-            string[] umaHora = horas.Split(':');
+            string[] umaHora = horas.Split(SeparadorDeHorario);
             if (umaHora.Length != 2)
                 return retorno;
             int.TryParse(umaHora[0], out retorno);
@@ -37,7 +37,7 @@ namespace ServicosComuns
         {
             if (!string.IsNullOrEmpty(hora))
             {
-                var split = hora.Split(new char[] { ':' });
+                var split = hora.Split(SeparadorDeHorario);
                 // Horas
                 int.TryParse(split[0], out int horas);
                 // Minutos
@@ -60,7 +60,7 @@ namespace ServicosComuns
 
         public static string ParaHoraSexagesimal(this DateTime dataHora)
         {
-            return dataHora.Hour.ToString("00") + ":" + dataHora.Minute.ToString("00");
+            return dataHora.Hour.ToString("00") + SeparadorDeHorario + dataHora.Minute.ToString("00");
         }
 
         public static void SepararHorasMinutos(this string hora, out int horas, out decimal minutos)
@@ -70,7 +70,7 @@ namespace ServicosComuns
 
             if (!string.IsNullOrEmpty(hora))
             {
-                var split = hora.Split(new char[] { ':' });
+                var split = hora.Split(SeparadorDeHorario);
                 // Horas
                 int.TryParse(split[0], out horas);
                 // Minutos
@@ -85,7 +85,7 @@ namespace ServicosComuns
 
             if (!string.IsNullOrEmpty(hora))
             {
-                var split = hora.Split(new char[] { ':' });
+                var split = hora.Split(SeparadorDeHorario);
                 // Horas
                 byte.TryParse(split[0], out horas);
                 // Minutos
@@ -237,16 +237,16 @@ namespace ServicosComuns
 
         public static string MinutosParaHoraMinutos(int minutos)
         {
-            int horas = (int)(decimal.Truncate(minutos / 60));
-            int minutosRestantes = (int)(decimal.Truncate(minutos - (horas * 60)));
-            return string.Format("{0:D2}", horas) + ":" + string.Format("{0:D2}", minutosRestantes);
+            int horas = minutos / 60;
+            int minutosRestantes = minutos - (horas * 60);
+            return string.Format("{0:D2}", horas) + SeparadorDeHorario + string.Format("{0:D2}", minutosRestantes);
         }
 
         public static int ConverterHorasMinutosEmMinutos(this string hora)
         {
             if (!string.IsNullOrEmpty(hora))
             {
-                var split = hora.Split(new char[] { ':' });
+                var split = hora.Split(SeparadorDeHorario);
                 var quantMinutos = 0;
                 var horaToMinutos = 0;
                 var quantHoras = 0;

@@ -23,7 +23,7 @@ namespace ServicosComuns
                 if (propriedade.Contains("["))
                 {
                     indice = int.Parse(propriedade.Split('[')[1].Split(']')[0]);
-                    propriedadeAtual = propriedade.Split('[')[0].ToString();
+                    propriedadeAtual = propriedade.Split('[')[0];
                 }
 
                 if (infoPropriedade != null)
@@ -110,8 +110,7 @@ namespace ServicosComuns
         public static bool IsDateTime(string valor)
         {
             var dateTimeFormats = new string[] { "dd/MM/yyyy", "dd/MM/yyyy HH:mm:ss", "MM/yyyy", "dd-MM-yyyy", "dd-MM-yyyy HH:mm:ss", "MM-yyyy" };
-            DateTime outDate;
-            return DateTime.TryParseExact(valor, dateTimeFormats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out outDate);
+            return DateTime.TryParseExact(valor, dateTimeFormats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out _);
         }
 
 
