@@ -10,7 +10,7 @@ using Xunit;
 namespace GALROTEC.Framework.Configuracao.Tests
 {
     /// <summary>
-    /// F4 (Azure Key Vault) e F5 (filas do Service Bus), contra os substitutos de stubs/Servidores
+    /// Azure Key Vault e filas do Service Bus, contra os substitutos de stubs/Servidores
     /// (Entra ID e Key Vault na porta 5444, Service Bus na 5445, credenciais de appsettings.json).
     /// </summary>
     public class AzureTestes

@@ -15,7 +15,7 @@ using Anexo = GALROTEC.Framework.Configuracao.ObjetoDeEnvioDeEmail.Anexos;
 namespace GALROTEC.Framework.Configuracao.Tests
 {
     /// <summary>
-    /// F7–F10: e-mails pelo servidor SMTP local (aiosmtpd em 127.0.0.1:2525, Maildir em /tmp/backend-maildir, recusa acima de 1 MB)
+    /// E-mails pelo servidor SMTP local (aiosmtpd em 127.0.0.1:2525, Maildir em /tmp/backend-maildir, recusa acima de 1 MB)
     /// e pelos substitutos do SMTP2GO (https://localhost:5446) e do SendGrid (pelo proxy 127.0.0.1:5447), de stubs/Servidores.
     /// </summary>
     public class EmailTestes

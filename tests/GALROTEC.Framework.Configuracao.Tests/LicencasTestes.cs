@@ -12,7 +12,7 @@ using Xunit;
 namespace GALROTEC.Framework.Configuracao.Tests
 {
     /// <summary>
-    /// F3: licenças e conexões dos clientes, contra o substituto do SQL Server de stubs/Servidores
+    /// Licenças e conexões dos clientes, contra o substituto do SQL Server de stubs/Servidores
     /// (porta 14330, conta metadados/Senha@2026 com os bancos cliente1 e cliente2).
     /// </summary>
     public class LicencasTestes : IDisposable

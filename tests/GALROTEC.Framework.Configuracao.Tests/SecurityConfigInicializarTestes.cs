@@ -9,7 +9,7 @@ using Xunit;
 
 namespace GALROTEC.Framework.Configuracao.Tests
 {
-    /// <summary>F2: ConfigPrincipal e Executar.</summary>
+    /// <summary>ConfigPrincipal e Executar.</summary>
     public class SecurityConfigInicializarTestes
     {
         private static readonly ServicoDeCriptografia Criptografia = new ServicoDeCriptografia();

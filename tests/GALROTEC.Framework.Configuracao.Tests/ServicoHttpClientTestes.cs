@@ -13,7 +13,7 @@ using Xunit;
 
 namespace GALROTEC.Framework.Configuracao.Tests
 {
-    /// <summary>F6: ServicoHttpClient contra um endpoint local que devolve o que recebeu.</summary>
+    /// <summary>ServicoHttpClient contra um endpoint local que devolve o que recebeu.</summary>
     public class ServicoHttpClientTestes : IDisposable
     {
         public class Eco

@@ -9,7 +9,7 @@ using Xunit;
 namespace LeitorBiometricoCore.Tests
 {
     /// <summary>
-    /// Jobs P1–P4 e P6 pelo executável real, contra o substituto do sistema Metadados e o do leitor ControliD.
+    /// Início, cadastro, validação, fechamento e log pelo executável real, contra o substituto do sistema Metadados e o do leitor ControliD.
     /// </summary>
     public class LeitorTestes
     {
@@ -37,7 +37,7 @@ namespace LeitorBiometricoCore.Tests
         }
 
         [Fact]
-        public void P1_LinkValidoLeOsParametrosAtivaOLeitorERegistraOProtocolo()
+        public void LinkValidoLeOsParametrosAtivaOLeitorERegistraOProtocolo()
         {
             using (var leitor = new Leitor("Cadastrar", Leitor.NovaPessoa(), 2, digitais: DedoUm).Iniciar())
             {
@@ -55,7 +55,7 @@ namespace LeitorBiometricoCore.Tests
         }
 
         [Fact]
-        public void P1_LinkQueNaoDescriptografaERejeitado()
+        public void LinkQueNaoDescriptografaERejeitado()
         {
             using (var leitor = new Leitor("Cadastrar", Leitor.NovaPessoa(), 2, digitais: DedoUm) { Link = "metadados://naoEumLinkCriptografado/" }.Iniciar())
             {
@@ -67,7 +67,7 @@ namespace LeitorBiometricoCore.Tests
         }
 
         [Fact]
-        public void P1_SemLeitorAguardaEIniciaQuandoOLeitorEConectado()
+        public void SemLeitorAguardaEIniciaQuandoOLeitorEConectado()
         {
             using (var leitor = new Leitor("Cadastrar", Leitor.NovaPessoa(), 2, log: true).Iniciar())
             {
@@ -81,7 +81,7 @@ namespace LeitorBiometricoCore.Tests
         }
 
         [Fact]
-        public void P2_CadastrarGuardaOTemplateJuntadoAposRepetirACapturaFracaEUmaFalhaAoSalvar()
+        public void CadastrarGuardaOTemplateJuntadoAposRepetirACapturaFracaEUmaFalhaAoSalvar()
         {
             int pessoa = Leitor.NovaPessoa();
             using (var leitor = new Leitor("Cadastrar", pessoa, 3, digitais: new[] { "fraca" }.Concat(DedoUm).ToArray(), falhas: 1).Iniciar())
@@ -98,7 +98,7 @@ namespace LeitorBiometricoCore.Tests
         }
 
         [Fact]
-        public void P3_ValidarReconheceODedoCadastradoERegistraOLog()
+        public void ValidarReconheceODedoCadastradoERegistraOLog()
         {
             int pessoa = Leitor.NovaPessoa();
             Leitor.Cadastrar(pessoa, 2, TemplateJuntado(DedoUm));
@@ -119,7 +119,7 @@ namespace LeitorBiometricoCore.Tests
         }
 
         [Fact]
-        public void P4_FecharEncerraOLeitorEInformaInativo()
+        public void FecharEncerraOLeitorEInformaInativo()
         {
             using (var leitor = new Leitor("Cadastrar", Leitor.NovaPessoa(), 2, digitais: DedoUm).Iniciar())
             {
@@ -130,7 +130,7 @@ namespace LeitorBiometricoCore.Tests
         }
 
         [Fact]
-        public void P6_ComHabilitarLogOArquivoGuardaRequisicoesERetornosSemOToken()
+        public void ComHabilitarLogOArquivoGuardaRequisicoesERetornosSemOToken()
         {
             using (var leitor = new Leitor("Cadastrar", Leitor.NovaPessoa(), 4, log: true, digitais: DedoUm).Iniciar())
             {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ServicosComuns.Tests
 {
-    /// <summary>S4 (paginação encadeada) e S5 (listas e coleções concorrentes).</summary>
+    /// <summary>Paginação encadeada, listas e coleções concorrentes.</summary>
     public class ColecoesTestes
     {
         public class Pedido

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ServicosComuns.Tests
 {
-    /// <summary>S3: horas e datas.</summary>
+    /// <summary>Horas e datas.</summary>
     public class DataHoraTestes
     {
         [Fact]

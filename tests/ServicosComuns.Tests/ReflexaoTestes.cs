@@ -14,7 +14,7 @@ using Xunit;
 
 namespace ServicosComuns.Tests
 {
-    /// <summary>S6 (reflexão), S7 (MemoryCalculator) e S8 (LoggerDeExcecoesHttp).</summary>
+    /// <summary>Reflexão, MemoryCalculator e LoggerDeExcecoesHttp.</summary>
     public class ReflexaoTestes
     {
         [Serializable]

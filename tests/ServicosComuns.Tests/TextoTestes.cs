@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ServicosComuns.Tests
 {
-    /// <summary>S1 (formatação e limpeza de textos) e S2 (sugestão e incremento de códigos).</summary>
+    /// <summary>Formatação e limpeza de textos, sugestão e incremento de códigos.</summary>
     public class TextoTestes
     {
         [Fact]
