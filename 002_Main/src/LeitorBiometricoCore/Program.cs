@@ -36,6 +36,8 @@ namespace LeitorBiometricoCore
 
         static void RegistrarURLProtocolo(string nomeDoProtocolo, string caminhoBase)
         {
+            string comando = "\"" + caminhoBase + "\" \"%1\"";
+
             try
             {
                 RegistryKey key = Registry.ClassesRoot.OpenSubKey(nomeDoProtocolo, true);
@@ -48,16 +50,16 @@ namespace LeitorBiometricoCore
 
                     key = key.CreateSubKey(@"shell\open\command");
 
-                    key.SetValue(string.Empty, "\"" + caminhoBase + "\" \"%1\"");
+                    key.SetValue(string.Empty, comando);
                 }
                 else
                 {
                     key.SetValue("URL Protocol", string.Empty); // registros antigos podem não ter a marca de protocolo
                     RegistryKey subKey = key.OpenSubKey(@"shell\open\command", true);
-                    if (subKey.GetValue("").ToString() != "\"" + caminhoBase + "\" \"%1\"")
+                    if (subKey.GetValue("").ToString() != comando)
                     {
                         subKey.DeleteValue("");
-                        subKey.SetValue(string.Empty, "\"" + caminhoBase + "\" \"%1\"");
+                        subKey.SetValue(string.Empty, comando);
                     }
                 }
 
