@@ -15,6 +15,8 @@ namespace ServicosComuns.Tests
             Assert.Equal(0, "0130".ObterMinutos());
             Assert.Equal(135, "02:15".ConverterHoraParaQuantidadeDeMinutos());
             Assert.Equal(1.5m, "01:30".ParaHoraCentesimal());
+            Assert.Equal(480, "8".ConverterHoraParaQuantidadeDeMinutos());
+            Assert.Equal(8m, "8".ParaHoraCentesimal());
             Assert.Equal("08:05", new DateTime(2020, 1, 1, 8, 5, 0).ParaHoraSexagesimal());
             Assert.Equal("", ((DateTime?)null).ParaHoraSexagesimal());
             Assert.Equal("02:15", DataHoraUtils.MinutosParaHoraMinutos(135));
@@ -34,6 +36,7 @@ namespace ServicosComuns.Tests
             Assert.Equal(0, nascimento.Idade(new DateTime(1999, 1, 1)));
             Assert.Equal(13, nascimento.IdadeMensal(new DateTime(2013, 5, 1)));
             Assert.Equal(12, nascimento.Anos(new DateTime(2013, 3, 1)));
+            Assert.Equal(12, nascimento.Anos(new DateTime(2013, 5, 9)));
             Assert.Equal(10m, DataHoraUtils.DiasEntre(new DateTime(2020, 1, 10), new DateTime(2020, 1, 1)));
             Assert.Equal(14, new DateTime(2019, 11, 30).MesesEntre(new DateTime(2021, 1, 1)));
             Assert.Equal(12.5, new DateTime(2000, 1, 1).IdadeExata(new DateTime(2012, 7, 2)), 2);

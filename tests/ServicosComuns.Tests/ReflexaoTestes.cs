@@ -36,6 +36,11 @@ namespace ServicosComuns.Tests
             public object B;
         }
 
+        public record Etiqueta
+        {
+            public string Nome { get; set; }
+        }
+
         [Fact]
         public void BuscaInfoPropriedadePorCaminhoComIndice()
         {
@@ -45,6 +50,7 @@ namespace ServicosComuns.Tests
 
             Assert.Equal("Nome", info.Propriedade.Name);
             Assert.Equal("Caio", info.ValorPropriedade);
+            Assert.Null(pessoa.BuscaInfoPropriedade("Dependentes[2].Nome").ValorPropriedade);
             Assert.Null(pessoa.BuscaInfoPropriedade("Inexistente").Propriedade);
             Assert.Null(pessoa.BuscaInfoPropriedade("Inexistente.Nome").Propriedade);
         }
@@ -91,6 +97,12 @@ namespace ServicosComuns.Tests
             Assert.Equal(umaVez, compartilhadoDuasVezes);
             Assert.True(duasInstancias > umaVez);
             Assert.Equal(0, MemoryCalculator.Estimar(null));
+
+            // Os visitados acham a mesma instância mesmo depois de o conteúdo, e com ele o hash do record, mudar.
+            var etiqueta = new Etiqueta { Nome = "a" };
+            var visitados = new HashSet<object>(ServicosComuns.Utils.ReferenceEqualityComparer.Instance) { etiqueta };
+            etiqueta.Nome = "b";
+            Assert.True(visitados.Contains(etiqueta));
 
             // Chamadas ao mesmo tempo não dividem os objetos já visitados.
             var familia = new Pessoa { Nome = "Ana" };

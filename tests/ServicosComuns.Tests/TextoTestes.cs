@@ -50,6 +50,7 @@ namespace ServicosComuns.Tests
         public void RemoverCaracteresEspeciaisPelaListaPadraoOuPelaDada()
         {
             Assert.Equal("Rua Sao Joao 123  Apto 45 ca", "Rua Sao Joao, 123 - (Apto. 4/5) ça".RemoverCaracteresEspeciais());
+            Assert.Equal("abc", @"a|b\c".RemoverCaracteresEspeciais());
             Assert.Equal("a.b/c ç", "a.b-/c ç".RemoverCaracteresEspeciais(new[] { "-" }));
             Assert.Equal("a.b-/c c", "a.b-/c ç".RemoverCaracteresEspeciais(new[] { "ç" }));
         }
@@ -73,6 +74,8 @@ namespace ServicosComuns.Tests
         [Theory]
         [InlineData("ABC009", "ABC010")]
         [InlineData("099", "100")]
+        [InlineData("12CD", "13CD")]
+        [InlineData("2024-001", "2024-002")]
         [InlineData("abc", "abd")]
         [InlineData("az", "az0")]
         [InlineData("A1B2", null)]

@@ -111,7 +111,7 @@ public static class StringUtils
 		if (quantidade > 1)
 			return null;
 
-		var numero = Regex.Match(value, @"\d+").Value;
+		var numero = Regex.Match(value, @"\d+", RegexOptions.RightToLeft).Value;
 		string retorno = "";
 
 		if (!string.IsNullOrEmpty(numero) && BigInteger.TryParse(numero, out var x))
@@ -122,7 +122,7 @@ public static class StringUtils
 			if (retorno.Length < numero.Length)
 				retorno = retorno.PadLeft(numero.Length, '0');
 
-			retorno = texto + retorno;
+			retorno = texto + retorno + value.Substring(texto.Length + numero.Length);
 		}
 		else if (value.Length > 0)
 		{
@@ -185,7 +185,7 @@ public static class StringUtils
 
 	public static string RemoverCaracteresEspeciais(this string texto, string[]? caracteresEspeciais = null)
 	{
-		var caracteresNaoPermitidos = caracteresEspeciais ?? [@"\.", @".", @",", @"-", @":", @"\(", @"\)", @"(", @")", @"ª", @"\|", @"\\", @"°", @"\/", @"/", @"_", @"<", @">", "=", @"*", @"º", @"ç", @"Ç"];
+		var caracteresNaoPermitidos = caracteresEspeciais ?? [@"\.", @".", @",", @"-", @":", @"\(", @"\)", @"(", @")", @"ª", @"\|", @"|", @"\\", @"\", @"°", @"\/", @"/", @"_", @"<", @">", "=", @"*", @"º", @"ç", @"Ç"];
 
 		for (var caractereNaoPermitidoIndex = 0; caractereNaoPermitidoIndex < caracteresNaoPermitidos.Length; caractereNaoPermitidoIndex++)
 		{

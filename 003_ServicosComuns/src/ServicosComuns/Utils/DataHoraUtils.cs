@@ -41,7 +41,7 @@ namespace ServicosComuns
                 // Horas
                 int.TryParse(split[0], out int horas);
                 // Minutos
-                int.TryParse(split[1], out int minutos);
+                int.TryParse(split.Length > 1 ? split[1] : null, out int minutos);
                 return (horas * 60) + minutos;
             }
             return 0;
@@ -74,7 +74,7 @@ namespace ServicosComuns
                 // Horas
                 int.TryParse(split[0], out horas);
                 // Minutos
-                decimal.TryParse(split[1], out minutos);
+                decimal.TryParse(split.Length > 1 ? split[1] : null, out minutos);
             }
         }
 
@@ -89,7 +89,7 @@ namespace ServicosComuns
                 // Horas
                 byte.TryParse(split[0], out horas);
                 // Minutos
-                decimal.TryParse(split[1], out minutos);
+                decimal.TryParse(split.Length > 1 ? split[1] : null, out minutos);
             }
         }
 
@@ -174,7 +174,7 @@ namespace ServicosComuns
         /// </summary>
         public static int Anos(this DateTime inicio, DateTime final)
         {
-            return final.Year - inicio.Year - (inicio.Month > final.Month ? 1 : 0);
+            return final.Year - inicio.Year - (inicio.Month > final.Month || (inicio.Month == final.Month && inicio.Day > final.Day) ? 1 : 0);
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace ServicosComuns
                     var valorPropriedadeAtual = infoPropriedade.Propriedade.GetValue(obj);
                     if (indice >= 0 && valorPropriedadeAtual != null)
                     {
-                        if (((System.Collections.IList)valorPropriedadeAtual).Count > 0)
+                        if (((System.Collections.IList)valorPropriedadeAtual).Count > indice)
                         {
                             infoPropriedade.ValorPropriedade = ((System.Collections.IList)valorPropriedadeAtual)[indice];
                         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 namespace ServicosComuns.Utils;
 public sealed class ReferenceEqualityComparer : IEqualityComparer<object>
@@ -12,6 +13,6 @@ public sealed class ReferenceEqualityComparer : IEqualityComparer<object>
 
 	public int GetHashCode(object? obj)
 	{
-		return obj?.GetHashCode() ?? 0;
+		return RuntimeHelpers.GetHashCode(obj); // hash da instância, não do conteúdo
 	}
 }
