@@ -1,5 +1,5 @@
 // Substituto (stand-in) da API de envio do SendGrid (POST /v3/mail/send), alcançado pelo substituto do proxy HTTPS:
-// confere a chave Bearer, entrega a mensagem (remetente, destinatário, assunto, conteúdos, anexos e imagens inline)
+// confere a chave Bearer, entrega a mensagem (remetente, destinatários, cópias, cópias ocultas, assunto, conteúdos, anexos e imagens inline)
 // ao servidor SMTP local e responde 202; chave errada 401; sem remetente, destinatário ou assunto 400.
 using System.Net.Mail;
 using System.Text;
@@ -28,6 +28,10 @@ namespace Servidores
 
                 var mensagem = new MailMessage { From = new MailAddress(remetente, (string)corpo["from"]["name"]), Subject = assunto, BodyEncoding = Encoding.UTF8 };
                 para.ForEach(mensagem.To.Add);
+                foreach (var copia in personalizacao["cc"] ?? new JArray())
+                    mensagem.CC.Add((string)copia["email"]);
+                foreach (var copiaOculta in personalizacao["bcc"] ?? new JArray())
+                    mensagem.Bcc.Add((string)copiaOculta["email"]);
                 foreach (var conteudo in corpo["content"] ?? new JArray())
                     mensagem.AlternateViews.Add(AlternateView.CreateAlternateViewFromString((string)conteudo["value"], Encoding.UTF8, (string)conteudo["type"]));
                 foreach (var anexo in corpo["attachments"] ?? new JArray())

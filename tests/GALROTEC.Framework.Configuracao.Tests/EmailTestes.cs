@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Mail;
+using System.Net.NetworkInformation;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
@@ -56,6 +57,9 @@ namespace GALROTEC.Framework.Configuracao.Tests
             throw new Xunit.Sdk.XunitException("a mensagem " + marcador + " não chegou ao servidor SMTP");
         }
 
+        private static int ConexoesSmtp() => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+            .Count(x => x.RemoteEndPoint.Port == PortaSmtp && x.State == TcpState.Established);
+
         private static Attachment Arquivo(string nome, string conteudo, string contentId = null)
         {
             return new Attachment(new MemoryStream(Encoding.UTF8.GetBytes(conteudo)), nome) { ContentId = contentId };
@@ -74,7 +78,10 @@ namespace GALROTEC.Framework.Configuracao.Tests
         {
             string marcador = Marcador();
 
+            int conexoes = ConexoesSmtp();
             Assert.True(ServicoDeEmail.EnvioDeEmailEsqueciMinhaSenha("ana@metadados.com.br", Smtp, PortaSmtp, Remetente, "senha", false, "<p>" + marcador + "</p>"));
+            // A conexão com o servidor SMTP é fechada depois do envio.
+            Assert.Equal(conexoes, ConexoesSmtp());
 
             var mensagem = Recebida(marcador);
             Assert.Equal("ana@metadados.com.br", mensagem.To.Mailboxes.Single().Address);
@@ -219,18 +226,28 @@ namespace GALROTEC.Framework.Configuracao.Tests
         [MemberData(nameof(ServicosSendGrid))]
         public async Task SendGridEntregaCadaEnvioComAnexosEImagensInline(Type servico)
         {
-            string[] marcadores = Enumerable.Range(0, 4).Select(_ => Marcador()).ToArray();
+            string[] marcadores = Enumerable.Range(0, 6).Select(_ => Marcador()).ToArray();
             Func<string, object[], Task<bool>> chamar = (metodo, argumentos) =>
                 (Task<bool>)servico.GetMethods().Single(x => x.Name == metodo && x.GetParameters().Length == argumentos.Length).Invoke(null, argumentos);
 
             var comTemplate = new MailMessage(Remetente, "c@metadados.com.br", marcadores[2], "<p>modelo</p>");
             comTemplate.Attachments.Add(Arquivo("logo.png", "png", "logo"));
+            comTemplate.To.Add("c2@metadados.com.br");
+            comTemplate.CC.Add("copia@metadados.com.br");
+            comTemplate.Bcc.Add("oculta@metadados.com.br");
             var inline = new Anexo { filename = "foto.jpg", mimetype = "image/jpeg", fileblob = Convert.ToBase64String(new byte[] { 9 }), contentId = "foto" };
+            var objeto = Objeto(marcadores[3], anexos: new List<Anexo> { inline });
+            objeto.to = new[] { "d@metadados.com.br", "d2@metadados.com.br" };
+            objeto.cc = new[] { "copia@metadados.com.br" };
+            objeto.bcc = new[] { "oculta@metadados.com.br" };
+            var semContentId = new Anexo { filename = "foto.jpg", mimetype = "image/jpeg", fileblob = Convert.ToBase64String(new byte[] { 9 }) };
 
             Assert.True(await chamar("EnvioDeEmailEsqueciMinhaSenha", new object[] { "a@metadados.com.br", Remetente, "<p>" + marcadores[0] + "</p>", new List<Attachment> { Arquivo("termo.pdf", "pdf") } }));
             Assert.True(await chamar("EnviarEmail", new object[] { "b@metadados.com.br", marcadores[1], "<p>texto</p>", new List<Attachment> { Arquivo("imagem.png", "png") }, Remetente }));
             Assert.True(await chamar("EnviarEmailComTemplate", new object[] { comTemplate }));
-            Assert.True(await chamar("EnviarEmail", new object[] { Objeto(marcadores[3], anexos: new List<Anexo> { inline }) }));
+            Assert.True(await chamar("EnviarEmail", new object[] { objeto }));
+            Assert.True(await chamar("EnviarEmail", new object[] { Objeto(marcadores[4], anexos: new List<Anexo> { semContentId }) }));
+            Assert.True(await chamar("EnviarEmail", new object[] { "e@metadados.com.br", marcadores[5], "<p>sem remetente</p>", null, null }));
 
             Assert.Equal(("termo.pdf", "attachment"), Disposicao(Recebida(marcadores[0])));
             // System.Net.Mail gera um Content-ID para todo anexo: toda imagem vai inline.
@@ -238,6 +255,16 @@ namespace GALROTEC.Framework.Configuracao.Tests
             Assert.Equal(("logo.png", "inline"), Disposicao(Recebida(marcadores[2])));
             Assert.Contains(Recebida(marcadores[2]).BodyParts, x => x.ContentId == "logo");
             Assert.Equal(("foto.jpg", "inline"), Disposicao(Recebida(marcadores[3])));
+            // Imagem sem Content-ID, que nada no corpo referencia, vai como anexo comum.
+            Assert.Equal(("foto.jpg", "attachment"), Disposicao(Recebida(marcadores[4])));
+            Assert.Equal(Remetente, Recebida(marcadores[5]).From.Mailboxes.Single().Address);
+            // Todos os destinatários, as cópias e as cópias ocultas (estas só no envelope SMTP).
+            foreach (var (marcador, destinos) in new[] { (marcadores[2], "c@metadados.com.br c2@metadados.com.br"), (marcadores[3], "d@metadados.com.br d2@metadados.com.br") })
+            {
+                var recebida = Recebida(marcador);
+                Assert.Equal(destinos + " copia@metadados.com.br", string.Join(" ", recebida.To.Mailboxes.Concat(recebida.Cc.Mailboxes).Select(x => x.Address)));
+                Assert.Contains("oculta@metadados.com.br", recebida.Headers["X-RcptTo"]);
+            }
 
             EmailSettings.SendGrid_APIKey = "SG.chave-errada";
             Assert.False(await chamar("EnviarEmail", new object[] { Objeto(Marcador()) }));

@@ -157,6 +157,7 @@ namespace GALROTEC.Framework.Configuracao.Tests
             var tipado = await ServicoHttpClient.PostAsyncForm<Eco>(_url + "ok", new MultipartFormDataContent { { new StringContent("valor"), "campo" } }, "Basic abc");
             var texto = await ServicoHttpClient.PostAsyncForm(_url + "ok", new MultipartFormDataContent { { new StringContent("outro"), "campo" } });
             var erro = await ServicoHttpClient.PostAsyncForm<Eco>(_url + "erro", new MultipartFormDataContent());
+            var erroTexto = await ServicoHttpClient.PostAsyncForm(_url + "erro", new MultipartFormDataContent());
 
             Assert.Equal("Basic abc", tipado.Objeto.Autorizacao);
             Assert.StartsWith("multipart/form-data", tipado.Objeto.TipoDoConteudo);
@@ -164,6 +165,7 @@ namespace GALROTEC.Framework.Configuracao.Tests
             Assert.Contains("outro", JsonConvert.DeserializeObject<Eco>(texto.Objeto).Corpo);
             Assert.Equal((HttpStatusCode?)HttpStatusCode.BadRequest, erro.StatusCode);
             Assert.Equal("7: falhou", erro.MensagemDeErro);
+            Assert.Equal(((HttpStatusCode?)HttpStatusCode.BadRequest, "{\"Code\":7,\"Error\":\"falhou\"}"), (erroTexto.StatusCode, erroTexto.MensagemDeErro));
         }
 
         [Fact]

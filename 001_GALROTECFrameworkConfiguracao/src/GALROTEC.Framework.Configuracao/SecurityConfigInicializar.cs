@@ -435,7 +435,7 @@ namespace GALROTEC.Framework.Configuracao
                 }
                 catch (Exception e)
                 {
-                    File.AppendAllText(dirArquivosDeLogs + "licenca_erro.log", arquivo.FullName + " -- " + e.Message);
+                    File.AppendAllText(dirArquivosDeLogs + "licenca_erro.log", arquivo.FullName + " -- " + e.Message + Environment.NewLine);
                 }
             }
         }

@@ -76,7 +76,8 @@ namespace GALROTEC.Framework.Configuracao
                 }
                 mail.IsBodyHtml = true;
 
-                smtpClient.Send(mail);
+                using (smtpClient)
+                    smtpClient.Send(mail);
 
                 return true;
             }
@@ -139,7 +140,8 @@ namespace GALROTEC.Framework.Configuracao
                 }
 
                 smtpClient.EnableSsl = conexaoSeguraDoEmail;
-                smtpClient.Send(mail);
+                using (smtpClient)
+                    smtpClient.Send(mail);
 
                 return true;
             }
@@ -179,7 +181,8 @@ namespace GALROTEC.Framework.Configuracao
                 mail.Body = mensagem;
                 mail.IsBodyHtml = true;
 
-                smtpClient.Send(mail);
+                using (smtpClient)
+                    smtpClient.Send(mail);
 
                 return true;
             }
@@ -222,7 +225,8 @@ namespace GALROTEC.Framework.Configuracao
 
                 mail.IsBodyHtml = true;
 
-                smtpClient.Send(mail);
+                using (smtpClient)
+                    smtpClient.Send(mail);
 
                 return true;
             }
@@ -250,7 +254,8 @@ namespace GALROTEC.Framework.Configuracao
                 }
                 mail.IsBodyHtml = true;
 
-                smtpClient.Send(mail);
+                using (smtpClient)
+                    smtpClient.Send(mail);
 
                 return true;
             }
@@ -382,7 +387,7 @@ namespace GALROTEC.Framework.Configuracao
                             {
                                 retornoDoEmail = EnumeradorDeRetornoDeEmailSMTP2GO.delivered;
                                 mensagemDoEmail = "E-mail enviado. Retorno: " + retornoSMTP;
-                                return false;
+                                return true;
                             }
                         }
 
@@ -449,7 +454,8 @@ namespace GALROTEC.Framework.Configuracao
 
                 mail.IsBodyHtml = true;
 
-                smtpClient.Send(mail);
+                using (smtpClient)
+                    smtpClient.Send(mail);
             }
             catch (SmtpFailedRecipientException ex)
             {
@@ -561,7 +567,8 @@ namespace GALROTEC.Framework.Configuracao
 
                         mail.IsBodyHtml = true;
 
-                        smtpClient.Send(mail);
+                        using (smtpClient)
+                            smtpClient.Send(mail);
 
                         situacoesDeEnvioDeEmail.Add(new SituacaoDeEnvioDeEmail()
                         {
@@ -653,7 +660,7 @@ namespace GALROTEC.Framework.Configuracao
                             {
                                 retornoDoEmail = EnumeradorDeRetornoDeEmailSMTP2GO.delivered;
                                 mensagemDoEmail = "E-mail enviado. Retorno: " + retornoSMTP;
-                                return false;
+                                return true;
                             }
                         }
 
@@ -731,7 +738,8 @@ namespace GALROTEC.Framework.Configuracao
 
                 mail.IsBodyHtml = true;
 
-                smtpClient.Send(mail);
+                using (smtpClient)
+                    smtpClient.Send(mail);
             }
             catch (SmtpFailedRecipientException ex)
             {
@@ -844,7 +852,8 @@ namespace GALROTEC.Framework.Configuracao
 
                         mail.IsBodyHtml = true;
 
-                        smtpClient.Send(mail);
+                        using (smtpClient)
+                            smtpClient.Send(mail);
 
                         situacoesDeEnvioDeEmail.Add(new SituacaoDeEnvioDeEmail()
                         {

@@ -74,7 +74,7 @@ namespace GALROTEC.Framework.Configuracao
             try
             {
                 var client = new SendGridClient(EmailSettings.SendGrid_APIKey);
-                var from = new EmailAddress(remetente);
+                var from = remetente != null ? new EmailAddress(remetente) : new EmailAddress(EmailSettings.Sender, EmailSettings.SenderName);
                 var to = new EmailAddress(destino);
 
                 var msg = MailHelper.CreateSingleEmail(from, to, assunto, Regex.Replace(mensagem, "<.*?>", string.Empty), mensagem);
@@ -141,6 +141,9 @@ namespace GALROTEC.Framework.Configuracao
 
                 // Criar a mensagem com corpo em HTML e assunto
                 var msg = MailHelper.CreateSingleEmail(from, to, mail.Subject, "", mail.Body);
+                foreach (var destino in mail.To.Skip(1)) msg.AddTo(destino.Address, destino.DisplayName);
+                foreach (var copia in mail.CC) msg.AddCc(copia.Address, copia.DisplayName);
+                foreach (var copiaOculta in mail.Bcc) msg.AddBcc(copiaOculta.Address, copiaOculta.DisplayName);
 
                 // Adicionar os anexos, se houver
                 if (mail.Attachments != null && mail.Attachments.Count > 0)
@@ -206,6 +209,9 @@ namespace GALROTEC.Framework.Configuracao
 
                 // Criar a mensagem com corpo HTML
                 var msg = MailHelper.CreateSingleEmail(from, to, email.subject, "", email.html_body);
+                foreach (var destino in email.to.Skip(1)) msg.AddTo(destino);
+                foreach (var copia in email.cc ?? []) msg.AddCc(copia);
+                foreach (var copiaOculta in email.bcc ?? []) msg.AddBcc(copiaOculta);
 
                 // Verifica se há anexos e os adiciona à mensagem
                 if (email.attachments != null && email.attachments.Any())
@@ -223,7 +229,7 @@ namespace GALROTEC.Framework.Configuracao
                             Filename = anexo.filename,
                             Type = anexo.mimetype,
                             // Verificar se o anexo é inline (imagem) ou normal (outros tipos de arquivos)
-                            Disposition = extensoesInline.Contains(extensaoArquivo)
+                            Disposition = extensoesInline.Contains(extensaoArquivo) && !string.IsNullOrEmpty(anexo.contentId)
                                 ? "inline" // Para imagens no corpo do e-mail
                                 : "attachment", // Para arquivos normais (PDF, DOCX, etc.)
                             ContentId = anexo.contentId // Necessário para referenciar imagens inline

@@ -81,7 +81,7 @@ namespace GALROTEC.Framework.Configuracao
             {
                 var client = new SendGridClient(EmailSettings.SendGrid_APIKey);
 
-                var from = new SendGrid.Helpers.Mail.EmailAddress(remetente);
+                var from = remetente != null ? new SendGrid.Helpers.Mail.EmailAddress(remetente) : new SendGrid.Helpers.Mail.EmailAddress(EmailSettings.Sender, EmailSettings.SenderName);
                 var to = new SendGrid.Helpers.Mail.EmailAddress(destino);
                 var msg = MailHelper.CreateSingleEmail(from, to, assunto, Regex.Replace(mensagem, "<.*?>", string.Empty), mensagem);
 
@@ -135,6 +135,9 @@ namespace GALROTEC.Framework.Configuracao
                 var to = new SendGrid.Helpers.Mail.EmailAddress(toAddress.Address, toAddress.DisplayName);
 
                 var msg = MailHelper.CreateSingleEmail(from, to, mail.Subject, "", mail.Body);
+                foreach (var destino in mail.To.Skip(1)) msg.AddTo(destino.Address, destino.DisplayName);
+                foreach (var copia in mail.CC) msg.AddCc(copia.Address, copia.DisplayName);
+                foreach (var copiaOculta in mail.Bcc) msg.AddBcc(copiaOculta.Address, copiaOculta.DisplayName);
 
                 if (mail.Attachments != null && mail.Attachments.Count > 0)
                 {
@@ -182,6 +185,9 @@ namespace GALROTEC.Framework.Configuracao
                 var from = new SendGrid.Helpers.Mail.EmailAddress(email.sender);
                 var to = new SendGrid.Helpers.Mail.EmailAddress(email.to[0]);
                 var msg = MailHelper.CreateSingleEmail(from, to, email.subject, "", email.html_body);
+                foreach (var destino in email.to.Skip(1)) msg.AddTo(destino);
+                foreach (var copia in email.cc ?? []) msg.AddCc(copia);
+                foreach (var copiaOculta in email.bcc ?? []) msg.AddBcc(copiaOculta);
 
                 if (email.attachments != null && email.attachments.Any())
                 {
@@ -195,7 +201,7 @@ namespace GALROTEC.Framework.Configuracao
                             Content = anexo.fileblob,
                             Filename = anexo.filename,
                             Type = anexo.mimetype,
-                            Disposition = extensoesInline.Contains(extensaoArquivo) ? "inline" : "attachment",
+                            Disposition = extensoesInline.Contains(extensaoArquivo) && !string.IsNullOrEmpty(anexo.contentId) ? "inline" : "attachment",
                             ContentId = anexo.contentId
                         };
 

@@ -158,6 +158,10 @@ namespace GALROTEC.Framework.Configuracao
                             {
                                 return new HttpClientResponse<string>(responseMessage.StatusCode, jsonString);
                             }
+                            else
+                            {
+                                return new HttpClientResponse<string>(responseMessage.StatusCode, null, jsonString);
+                            }
                         }
                     }
                     catch (Exception ex)
