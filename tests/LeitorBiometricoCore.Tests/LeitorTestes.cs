@@ -39,6 +39,10 @@ namespace LeitorBiometricoCore.Tests
         [Fact]
         public void LinkValidoLeOsParametrosAtivaOLeitorERegistraOProtocolo()
         {
+            // Registro anterior do protocolo sem o comando: o Leitor cria o comando.
+            Registry.ClassesRoot.CreateSubKey("metadados").Close();
+            Registry.ClassesRoot.DeleteSubKeyTree(@"metadados\shell", false);
+
             using (var leitor = new Leitor("Cadastrar", Leitor.NovaPessoa(), 2, digitais: DedoUm).Iniciar())
             {
                 Assert.True(Leitor.Esperar(() => leitor.Sessao()["Status"].Values<bool>().Contains(true)));

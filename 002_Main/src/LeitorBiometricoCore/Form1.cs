@@ -199,7 +199,7 @@ namespace LeitorBiometricoCore
                 Directory.CreateDirectory(diretorio);
 
                 // Insere o texto ao final do log
-                File.AppendAllTextAsync(Path.Combine(diretorio, "log.txt"), DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " - " + msg + Environment.NewLine);
+                File.AppendAllText(Path.Combine(diretorio, "log.txt"), DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " - " + msg + Environment.NewLine);
             }
         }
 
@@ -407,17 +407,19 @@ namespace LeitorBiometricoCore
             if (ret == RetCode.Success)
             {
                 qualidade = qualidadeInterna;
-                Bitmap fingerPrintImage = ImageBufferToBitmap(imageBuffer, imageWidth, imageHeight);
+                using Bitmap fingerPrintImage = ImageBufferToBitmap(imageBuffer, imageWidth, imageHeight);
 
                 if (pictureBox1.InvokeRequired)
                 {
                     pictureBox1.Invoke((Action)delegate
                     {
+                        pictureBox1.Image?.Dispose();
                         pictureBox1.Image = (Bitmap)fingerPrintImage.Clone();
                     });
                 }
                 else
                 {
+                    pictureBox1.Image?.Dispose();
                     pictureBox1.Image = (Bitmap)fingerPrintImage.Clone();
                 }
 

@@ -48,19 +48,19 @@ namespace LeitorBiometricoCore
                     key.SetValue(string.Empty, "URL: " + nomeDoProtocolo + " Protocolo");
                     key.SetValue("URL Protocol", string.Empty);
 
-                    key = key.CreateSubKey(@"shell\open\command");
-
-                    key.SetValue(string.Empty, comando);
+                    using (RegistryKey chaveDoComando = key.CreateSubKey(@"shell\open\command"))
+                        chaveDoComando.SetValue(string.Empty, comando);
                 }
                 else
                 {
                     key.SetValue("URL Protocol", string.Empty); // registros antigos podem não ter a marca de protocolo
-                    RegistryKey subKey = key.OpenSubKey(@"shell\open\command", true);
-                    if (subKey.GetValue("").ToString() != comando)
+                    RegistryKey subKey = key.OpenSubKey(@"shell\open\command", true) ?? key.CreateSubKey(@"shell\open\command");
+                    if (subKey.GetValue("")?.ToString() != comando)
                     {
-                        subKey.DeleteValue("");
+                        subKey.DeleteValue("", false);
                         subKey.SetValue(string.Empty, comando);
                     }
+                    subKey.Close();
                 }
 
                 key.Close();
